@@ -1,0 +1,330 @@
+using System;
+using System.Xml;
+using Microsoft.Win32;
+using System.Runtime.InteropServices;
+
+namespace JVDeviceManager
+{
+	/// <summary>
+	/// Serial port settings held as display strings, seeded from the live COM1 state and persisted
+	/// as string values under the COM config registry key.
+	/// </summary>
+	public class DialogDataSerialPort : DialogData
+	{
+		// Structures and constants for CreateFile function
+		[StructLayout(LayoutKind.Sequential)]
+		struct DCB
+		{
+			 /// <summary>
+			 /// Each DCB flag is declared here as a whole uint, so the managed struct does not
+			 /// match a bitfield layout field for field; only BaudRate, ByteSize, Parity and
+			 /// StopBits are read from it.
+			 /// </summary>
+			 public uint DCBlength;
+			 public uint BaudRate;
+			 public uint fBinary;
+			 public uint fParity;
+			 public uint fOutxCtsFlow;
+			 public uint fOutxDsrFlow;
+			 public uint fDtrControl;
+			 public uint fDsrSensitivity;
+			 public uint fTXContinueOnXoff;
+			 public uint fOutX;
+			 public uint fInX;
+			 public uint fErrorChar;
+			 public uint fNull;
+			 public uint fRtsControl;
+			 public uint fAbortOnError;
+			 public uint fDummy2;
+			 public ushort wReserved;
+			 public ushort XonLim;
+			 public ushort XoffLim;
+			 public byte ByteSize;
+			 public byte Parity;
+			 public byte StopBits;
+			 public byte XonChar;
+			 public byte XoffChar;
+			 public byte ErrorChar;
+			 public byte EofChar;
+			 public byte EvtChar;
+			 public ushort wReserved1;
+		}
+
+		private const uint GENERIC_READ				= (0x80000000);
+		private const uint GENERIC_WRITE			= (0x40000000);
+		private const uint GENERIC_EXECUTE			= (0x20000000);
+		private const uint GENERIC_ALL				= (0x10000000);
+
+		private const int CREATE_NEW				=	1;
+		private const int CREATE_ALWAYS				=	2;
+		private const int OPEN_EXISTING				=	3;
+		private const int OPEN_ALWAYS				=	4;
+
+		private const byte ONESTOPBIT				=	0;
+		private const byte TWOSTOPBITS				=	2;
+		private const byte NOPARITY					=	0;
+		private const byte ODDPARITY				=	1;
+		private const byte EVENPARITY				=	2;
+		private const byte MARKPARITY				=	3;
+		private const byte SPACEPARITY				=	4;
+
+		public string m_SerialPortMode;
+		public string m_SerialPortBaud;
+		public string m_SerialPortParity;
+		public string m_SerialPortStopBit;
+		public string m_SerialPortBitsByte;
+
+		[DllImport("coredll.dll", SetLastError=true)]
+		private extern static int CreateFile(string lpFileName, uint dwDesiredAccess, int dwShareMode,
+			int lpSecurityAttributes, int dwCreationDisposition, int dwFlagsAndAttributes,
+			int hTemplateFile);
+
+		[DllImport("coredll.dll", SetLastError=true)]
+		private extern static bool CloseHandle(int hObject);
+
+		[DllImport("coredll.dll")]
+		 private static extern bool GetCommState(int hFile, ref DCB dcb);
+
+		public DialogDataSerialPort() : base()
+		{
+		}
+
+		public override void InitializeProperties()
+		{
+			// default settings if serial port can not be read by driver
+			m_SerialPortMode = "RS-232";
+			m_SerialPortBaud = "9600";
+			m_SerialPortParity = "NOPARITY";
+			m_SerialPortStopBit = "ONESTOPBIT";
+			m_SerialPortBitsByte = "8";
+		
+			// Opened with no sharing, so this fails if another process holds COM1; the defaults
+			// above then stand.
+			int hFile = CreateFile("COM1:", GENERIC_READ | GENERIC_WRITE, 0, 0, OPEN_EXISTING, 0, 0);
+			// CreateFile is declared returning int, so INVALID_HANDLE_VALUE arrives as -1.
+			if (hFile != -1)
+			{
+				// DCBlength is left zero before GetCommState; when the call fails, all defaults
+				// are kept.
+				DCB dcb = new DCB();
+				if (GetCommState(hFile, ref dcb))
+				{
+					m_SerialPortBaud = dcb.BaudRate.ToString();
+
+					// One-and-a-half stop bits (value 1) matches neither branch and leaves
+					// "ONESTOPBIT" in place.
+					if (dcb.StopBits == ONESTOPBIT)
+					{
+						m_SerialPortStopBit = "ONESTOPBIT";
+					}
+					else if (dcb.StopBits == TWOSTOPBITS)
+					{
+						m_SerialPortStopBit = "TWOSTOPBITS";
+					}
+
+					// 4 is 5 bits, 5 is 6 bits, 6 is 7 bits, 7 is 8 bits
+					if (dcb.ByteSize > 4)
+					{
+						// Values of 4 or less keep the default "8"; anything larger is stored as
+						// its number, e.g. 8 becomes "8".
+						m_SerialPortBitsByte = dcb.ByteSize.ToString();
+					}
+
+					// An unknown parity code leaves "NOPARITY" in place.
+					if (dcb.Parity == NOPARITY)
+					{
+						m_SerialPortParity = "NOPARITY";
+					}
+					else if (dcb.Parity == ODDPARITY)
+					{
+						m_SerialPortParity = "ODDPARITY";
+					}
+					else if (dcb.Parity == EVENPARITY)
+					{
+						m_SerialPortParity = "EVENPARITY";
+					}
+					else if (dcb.Parity == MARKPARITY)
+					{
+						m_SerialPortParity = "MARKPARITY";
+					}
+					else if (dcb.Parity == SPACEPARITY)
+					{
+						m_SerialPortParity = "SPACEPARITY";
+					}
+				}
+				// Closed on both paths once the handle is valid, whether or not GetCommState
+				// succeeded.
+				CloseHandle(hFile);
+			}
+		}
+
+		/// <summary>
+		/// Only elements present and differing from the current value are taken, so IsModified is
+		/// set only on a real change; a null node returns false with nothing touched.
+		/// </summary>
+		public override bool ImportConfigFromXML(XmlNode dataNode)
+		{
+			if (dataNode != null)
+			{
+				XmlNode serialPortMode = dataNode.SelectSingleNode("SerialPort");
+				if (serialPortMode != null && m_SerialPortMode != serialPortMode.InnerText)
+				{
+					m_SerialPortMode = serialPortMode.InnerText;
+					this.IsModified = true;
+				}
+
+				serialPortMode = dataNode.SelectSingleNode("SerialPortBaud");
+				if (serialPortMode != null && m_SerialPortBaud != serialPortMode.InnerText)
+				{
+					m_SerialPortBaud = serialPortMode.InnerText;
+					this.IsModified = true;
+				}
+
+				serialPortMode = dataNode.SelectSingleNode("SerialPortParity");
+				if (serialPortMode != null && m_SerialPortParity != serialPortMode.InnerText)
+				{
+					m_SerialPortParity = serialPortMode.InnerText;
+					this.IsModified = true;
+				}
+
+				serialPortMode = dataNode.SelectSingleNode("SerialPortStopBit");
+				if (serialPortMode != null && m_SerialPortStopBit != serialPortMode.InnerText)
+				{
+					m_SerialPortStopBit = serialPortMode.InnerText;
+					this.IsModified = true;
+				}
+
+				serialPortMode = dataNode.SelectSingleNode("SerialPortBitsByte");
+				if (serialPortMode != null && m_SerialPortBitsByte != serialPortMode.InnerText)
+				{
+					m_SerialPortBitsByte = serialPortMode.InnerText;
+					this.IsModified = true;
+				}
+				
+				return true;
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Element names here must stay the same as the ones ImportConfigFromXML selects, or a
+		/// round trip loses values.
+		/// </summary>
+		public override bool ExportConfigToXML(XmlTextWriter writer)
+		{
+			if (writer != null)
+			{
+				writer.WriteElementString("SerialPort", m_SerialPortMode);
+				writer.WriteElementString("SerialPortBaud", m_SerialPortBaud);
+				writer.WriteElementString("SerialPortParity", m_SerialPortParity);
+                writer.WriteElementString("SerialPortStopBit", m_SerialPortStopBit);
+                writer.WriteElementString("SerialPortBitsByte", m_SerialPortBitsByte);
+				
+				return true;
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Absent values keep whatever InitializeProperties set; a missing key is not an error and
+		/// still returns true.
+		/// </summary>
+		public override bool LoadConfigFromDevice()
+		{
+			bool res = true;
+			RegistryKey regkeyComConfig = null;
+			try
+			{
+				// Opened read-only; the save path opens the same key writable.
+				regkeyComConfig = Registry.LocalMachine.OpenSubKey(@"Software\Solnolia\Config\COM");
+				if (regkeyComConfig != null)
+				{
+					if (regkeyComConfig.GetValue("mode") != null)
+					{
+						m_SerialPortMode = (string) regkeyComConfig.GetValue("mode").ToString();
+					}
+
+					if (regkeyComConfig.GetValue("baud") != null)
+					{
+						m_SerialPortBaud = (string) regkeyComConfig.GetValue("baud").ToString();
+					}
+
+					if (regkeyComConfig.GetValue("parity") != null)
+					{
+						m_SerialPortParity = (string) regkeyComConfig.GetValue("parity").ToString();
+					}
+
+					if (regkeyComConfig.GetValue("stopbit") != null)
+					{
+						m_SerialPortStopBit = (string) regkeyComConfig.GetValue("stopbit").ToString();
+					}
+
+					if (regkeyComConfig.GetValue("bitsbyte") != null)
+					{
+						m_SerialPortBitsByte = (string) regkeyComConfig.GetValue("bitsbyte").ToString();
+					}
+
+					regkeyComConfig.Close();
+				}
+			}
+			catch (System.Exception)
+			{
+				if (regkeyComConfig != null)
+				{
+					regkeyComConfig.Close();
+				}
+				res = false;
+			}
+			return res;
+		}
+
+		/// <summary>
+		/// Returns false on any registry failure, leaving whichever values were written before the
+		/// failure in place.
+		/// </summary>
+		public override bool SaveConfigToDevice()
+		{
+			bool res = true;
+			RegistryKey regkeyComConfig = null;
+
+			try
+			{
+				//Open the registry
+				regkeyComConfig = Registry.LocalMachine.OpenSubKey(@"Software\Solnolia\Config\COM", true);
+				// Opening first and creating only on null keeps existing values the loop does not
+				// write.
+				if (regkeyComConfig == null)
+				{
+					// Create new serial config branch
+					regkeyComConfig = Registry.LocalMachine.CreateSubKey(@"Software\Solnolia\Config\COM");
+				}
+
+				if (regkeyComConfig != null)
+				{
+					// All five values are written as strings so LoadConfigFromDevice can read them
+					// back with ToString.
+					regkeyComConfig.SetValue("mode", m_SerialPortMode, RegistryValueKind.String);
+					regkeyComConfig.SetValue("baud", m_SerialPortBaud, RegistryValueKind.String);
+					// supposing the values of parity setting in comboBox are the values expected in registry
+					regkeyComConfig.SetValue("parity", m_SerialPortParity, RegistryValueKind.String);
+					regkeyComConfig.SetValue("stopbit", m_SerialPortStopBit, RegistryValueKind.String);
+					regkeyComConfig.SetValue("bitsbyte", m_SerialPortBitsByte, RegistryValueKind.String);
+				}
+
+				//Flush the data and close the registry
+				regkeyComConfig.Flush();
+				regkeyComConfig.Close();
+				
+			}
+			catch (System.Exception)
+			{
+				if (regkeyComConfig != null)
+				{
+					regkeyComConfig.Close();
+				}
+				res = false;
+			}
+			return res;
+		}
+	}
+}
