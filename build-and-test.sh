@@ -4,9 +4,10 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 
+make -C stubs/native
 dotnet build stubs/wceload -nologo -v q
 dotnet build tests -nologo -v q
-stubs/setup-device.sh
+stubs/setup-device.sh --reset
 
 MONO_IOMAP=all xvfb-run -a mono "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe" \
 	tests/bin/Debug/net48/Tests.dll -noshadow -parallel none

@@ -68,6 +68,13 @@ namespace JVDeviceManager
             return false;
         }
         /// <summary>
+        /// Read the settings from a settings node of the device configuration.
+        /// </summary>
+        public virtual bool DeserializeFromXML(ref XmlNode node)
+        {
+            return false;
+        }
+        /// <summary>
         /// Export the config data to the Xml writer.
         /// </summary>
         /// <param name="writer">XML writer</param>

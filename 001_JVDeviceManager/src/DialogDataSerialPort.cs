@@ -159,6 +159,23 @@ namespace JVDeviceManager
 		}
 
 		/// <summary>
+		/// Every key has a fallback, so a missing element gives RS-232, 38400, no parity, one stop
+		/// bit and 8 data bits. Always returns true.
+		/// </summary>
+		public override bool DeserializeFromXML(ref XmlNode node)
+		{
+			// The default strings must match the combo box items in FormSerialPort exactly, or no
+			// item is preselected.
+			m_SerialPortMode = XmlTools.GetXMLSetting(ref node, "Mode", "RS-232");
+			m_SerialPortBaud = XmlTools.GetXMLSetting(ref node, "Baud", "38400");
+			m_SerialPortParity = XmlTools.GetXMLSetting(ref node, "Parity", "NOPARITY");
+			m_SerialPortStopBit = XmlTools.GetXMLSetting(ref node, "StopBit", "ONESTOPBIT");
+			m_SerialPortBitsByte = XmlTools.GetXMLSetting(ref node, "BitsByte", "8");
+
+			return true;
+		}
+
+		/// <summary>
 		/// Only elements present and differing from the current value are taken, so IsModified is
 		/// set only on a real change; a null node returns false with nothing touched.
 		/// </summary>

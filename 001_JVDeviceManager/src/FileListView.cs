@@ -82,7 +82,7 @@ namespace JVDeviceManager
             switch (e.Action)
             {
                 case RotaryEncoderManager.action.OK:
-                    if (e.OldState != RotaryEncoderManager.status.statInput)
+                    if (e.OldState != RotaryEncoderManager.state.ControlInput)
                     {
                         RotaryEncoderManager.keybd_event((byte)0x0D, (byte)0x00, 0x04, (int)0x00);
                         RotaryEncoderManager.keybd_event((byte)0x0D, (byte)0x00, 0x06, (int)0x00);

@@ -16,7 +16,7 @@ namespace JVDeviceManager
                 new FormDescription("Info",             "Info",          (int)ConfigForms.Info,          "JVDeviceManager.FormInfo"),
                 new FormDescription("Save/ Restore",    "SaveRestore",   (int)ConfigForms.SaveRestore,   "JVDeviceManager.FormSaveRestore"),
                 new FormDescription("Display",          "Display",       (int)ConfigForms.Display,       "JVDeviceManager.FormDisplay"),
-                new FormDescription("TCP/IP",           "TCPIP",         (int)ConfigForms.TCPIP,         "JVDeviceManager.FormTCPIPNoTouch"),
+                new FormDescription("TCP/IP",           "TCPIP",         (int)ConfigForms.TCPIP,         "JVDeviceManager.FormTCPIP"),
                 new FormDescription("CAN",              "CAN",           (int)ConfigForms.CAN,           "JVDeviceManager.FormCAN"),
                 new FormDescription("Date/Time",        "DateTime",      (int)ConfigForms.DateTime,      "JVDeviceManager.FormDateTime"),
                 new FormDescription("Password",         "Password",      (int)ConfigForms.Password,      "JVDeviceManager.FormPassword"),

@@ -59,7 +59,7 @@ namespace JVDeviceManager
         /// <summary>
         /// Despite the name, this asks for SPI_GETPLATFORMTYPE, not SPI_GETOEMINFO.
         /// </summary>
-        private static string GetOemInfo()
+        internal static string GetOemInfo()
         {
             StringBuilder sb = new StringBuilder( 50 );
             // The buffer capacity is passed as uiParam; a zero return means the call failed and is

@@ -7,6 +7,9 @@ namespace JVDeviceManager
     {
         protected RotaryEncoderManager m_rotMgr;
 
+        protected const int KEYEVENTF_KEYUP = 0x0002;
+        protected const int KEYEVENTF_SILENT = 0x0004;
+
         public JVListView()
             : base()
         {

@@ -27,7 +27,7 @@ namespace JVDeviceManager
         /// Buttons, icon and default button are accepted only to match the MessageBox signature;
         /// the dialog always shows OK and Cancel.
         /// </summary>
-        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
+        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton = MessageBoxDefaultButton.Button1)
         {
             JVMessageBoxForm msg = new JVMessageBoxForm();
             msg.Caption = caption;

@@ -73,9 +73,9 @@ namespace JVDeviceManager
 			{
 				// An OK from the knob is sent as an Enter key press and release, so the list
 				// activates the item as it would for the keyboard. This is skipped when the
-				// previous state was Left. Either way OK counts as handled.
+				// list had lost the focus. Either way OK counts as handled.
 				case RotaryEncoderManager.action.OK :
-					if (e.OldState != RotaryEncoderManager.action.Left)
+					if (e.OldState != RotaryEncoderManager.state.NotFocused)
 					{
 						RotaryEncoderManager.keybd_event((byte)VK.RETURN, 0x00, KEYEVENTF_SILENT, 0);
 						RotaryEncoderManager.keybd_event((byte)VK.RETURN, 0, (KEYEVENTF_KEYUP | KEYEVENTF_SILENT), 0);

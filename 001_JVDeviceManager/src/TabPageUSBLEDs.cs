@@ -1,4 +1,4 @@
-using JVDeviceManager.Controls.DataGridLEDs;
+using static JVDeviceManager.Controls.DataGridLEDs;
 
 namespace JVDeviceManager
 {
