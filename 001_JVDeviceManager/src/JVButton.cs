@@ -13,6 +13,8 @@ namespace JVDeviceManager
 
         public JVButton()
         {
+            // The pages' buttons are 20 pixels high, in which Mono draws no text in its default font.
+            Font = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, 8F);
             m_rotMgr = new RotaryEncoderManager(this, null);
             m_rotMgr.processRotaryEncoder += new RotaryEncoderManager.ProcessRotaryEncoderEventHandler(processRotaryEncoder);
         }

@@ -27,7 +27,7 @@ namespace JVDeviceManager
                     m_oldValue = Text;
                     break;
                 case RotaryEncoderManager.action.LeaveInput:
-                    BackColor = System.Drawing.Color.Transparent;
+                    BackColor = System.Drawing.Color.Empty;
                     break;
                 case RotaryEncoderManager.action.ValueDown:
                     // ValueDown sends the left arrow (0x25) and ValueUp the right arrow (0x27).

@@ -27,21 +27,21 @@ namespace JVDeviceManager
             switch (e.Action)
             {
                 case RotaryEncoderManager.action.LeaveInput:
-                    BackColor = System.Drawing.Color.Transparent;
+                    BackColor = System.Drawing.Color.Empty;
                     if (OnEndEditing!=null)
                     {
                         OnEndEditing(this, false,(e.OldState == RotaryEncoderManager.state.NotFocused));
                     }
                     break;
                 case RotaryEncoderManager.action.OK:
-                    BackColor = System.Drawing.Color.Transparent;
+                    BackColor = System.Drawing.Color.Empty;
                     if (OnEndEditing!=null)
                     {
                         OnEndEditing(this, false,(e.OldState == RotaryEncoderManager.state.NotFocused));
                     }
                     break;
                 case RotaryEncoderManager.action.Cancel:
-                    BackColor = System.Drawing.Color.Transparent;
+                    BackColor = System.Drawing.Color.Empty;
                     if (OnEndEditing!=null)
                     {
                         OnEndEditing(this, true, (e.OldState == RotaryEncoderManager.state.NotFocused));

@@ -108,7 +108,7 @@ namespace JVDeviceManager
                     m_oldValue = Value;
                     break;
                 case RotaryEncoderManager.action.LeaveInput:
-                    BackColor = System.Drawing.Color.Transparent;
+                    BackColor = System.Drawing.Color.Empty;
                     break;
                 case RotaryEncoderManager.action.ValueDown:
                     Value = m_rotMgr.CalculateNewValue(false, Value, e.Speed);

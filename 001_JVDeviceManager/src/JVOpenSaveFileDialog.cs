@@ -96,7 +96,7 @@ namespace JVDeviceManager
 		private void InternalInitializeComponent()
 		{
 			fileListView.ResetImageList();
-			fileListView.Columns.Add("", fileListView.Width - 24, HorizontalAlignment.Left);
+			fileListView.Columns.Add("", fileListView.Width - 30, HorizontalAlignment.Left);
 			m_currentDirectory = Globals.InitialWorkingDirectory;
 			Filter = "All Files (*.*)|*.*";
 		}
@@ -156,7 +156,7 @@ namespace JVDeviceManager
 			try
 			{
 				string parent = Path.GetDirectoryName(m_currentDirectory);
-				if (parent != null)
+				if (!String.IsNullOrEmpty(parent) && parent != m_currentDirectory)
 				{
 					ListViewItem up = new ListViewItem("..", FileListView.ICO_FOLDERUP);
 					up.Tag = parent;

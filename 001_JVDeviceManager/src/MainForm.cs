@@ -286,8 +286,15 @@ namespace JVDeviceManager
 			base.OnPaintBackground (e);
 		}
 
+		// Set once the application exits: Mono raises Closing again from within Application.Exit,
+		// and that exit is not asked for again.
+		private bool m_exiting;
+
 		private bool AskForCancel()
 		{
+			if (m_exiting)
+				return true;
+
 			if (IsModified)
 			{
 				DialogResult result = JVMessageBox.Show("Do you really want to close the application an loose all changes?", this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
@@ -296,6 +303,7 @@ namespace JVDeviceManager
 			}
 
 			// force the Forms to close
+			m_exiting = true;
             CloseAllForms();
 
 			Application.Exit();
@@ -340,6 +348,7 @@ namespace JVDeviceManager
 				bool bMustReboot = MustReboot;
 
                 // force the Forms to close
+                m_exiting = true;
                 CloseAllForms();
 				
 				// exit app
