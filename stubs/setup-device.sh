@@ -42,8 +42,53 @@ mkdir -p "/Windows/Start Menu/Programs" /Windows/Desktop /Windows/StartUp "/Prog
 cp "$here/wceload/bin/Debug/net48/wceload.exe" /Windows/wceload.exe
 
 # \Flash: the flash drive of the device
-mkdir -p /Flash/Solnolia/USB /Flash/Solnolia/JVER /Flash/Solnolia/Config
+mkdir -p /Flash/Solnolia/USB /Flash/Solnolia/JVER /Flash/Solnolia/Config /Flash/Solnolia/System
 install -m 755 "$here/JVERSystemupdate.sh" /Flash/Solnolia/JVER/JVERSystemupdate.exe
+# the software files that Solnolia's Register registers (Reg="1" in the device info config)
+for dll in Jet32X JetFTPX; do
+	echo "stand-in for $dll.dll" | file "/Flash/Solnolia/System/$dll.dll"
+done
+
+# the LED driver's and the USB keyboard's configuration: service, LED registers, LED sources
+leds() {
+	local i
+	for ((i = 1; i <= $1; i++)); do
+		printf '        <LED Number="%s" Source="1" />\n' "$i"
+	done
+}
+service='InterfaceType="3" ControllerType="254" IPAddress="192.168.1.1" SerialPort="1" SendPortNumber="0" TimeOut="2000" Baudrate="38400" Disabled="0"'
+file /Flash/Solnolia/USB/BLKConf.xml <<XML
+<?xml version="1.0" encoding="utf-8"?>
+<JETBLKConfiguration>
+  <Services>
+    <Service $service>
+      <LEDs StartRegister="210" Count="8" PollFrequency="250" OnComError="255">
+$(leds 8)
+      </LEDs>
+    </Service>
+  </Services>
+</JETBLKConfiguration>
+XML
+file /Flash/Solnolia/USB/JHIConf.xml <<XML
+<?xml version="1.0" encoding="utf-8"?>
+<JHIUSBConfiguration>
+  <Services>
+    <Service $service>
+      <LEDs StartRegister="210" Count="64" PollFrequency="250" OnComError="255">
+$(leds 64)
+      </LEDs>
+      <Keys StartRegister="200" Count="6" />
+    </Service>
+  </Services>
+</JHIUSBConfiguration>
+XML
+# the project that the embedded runtime starts
+file /Flash/Solnolia/JVER/JVERDeviceCE.xml <<XML
+<?xml version="1.0" encoding="utf-8"?>
+<JVER-DeviceConfig>
+  <Start-Project Path="" />
+</JVER-DeviceConfig>
+XML
 
 # Display
 key HKLM 'Drivers\Display\MNVideo\Backlight' "$(int AC 60)"
@@ -60,3 +105,14 @@ done
 
 # Info: the image of the operating system
 key HKLM 'Software\Evnezo\OS\Version' "$(str ArticleNr 'CE-IMAGE-0001'; str BuildDate '2026-12-01')"
+
+# Rotary Encoder: the knob's speed levels
+key HKLM 'Drivers\BuiltIn\KEYPAD' "$(for i in 1 2 3 4 5; do int "RotaryEventSpeedLevel_$i" $((61 - 10 * i)); done)"
+
+# Keys: the soft keyboard; Startup: the browser's start page
+key HKCU 'ControlPanel\Sip' "$(int AllowChange 1; int Disabled 0)"
+key HKCU 'Software\Microsoft\Internet Explorer\Main' "$(int 'Disable Auto SIP' 0; str 'Start Page' 'file:\\\Flash\index.htm')"
+
+# Options: USB mouse support and the start-up hotkeys
+key HKLM 'Drivers\Display\MNVideo\PXA27x' "$(int Mouse 0)"
+key HKLM 'SOFTWARE\Evnezo\HOTKEYS' ''

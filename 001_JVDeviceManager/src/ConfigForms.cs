@@ -33,6 +33,9 @@ namespace JVDeviceManager
 		CPU_TYPE = 4,
 		IMAGE_VERSION = 5,
 		IMAGE_DATE = 6,
+		CAN = 7,
+		USB_KEYBOARD = 8,
+		ROTARY_ENCODER = 9,
 		LED_COUNT = 12,
 		SERIAL_PORT = 16
 	}

@@ -141,6 +141,15 @@ namespace JVDeviceManager
 			return true;
 		}
 
+		/// <summary>
+		/// True when the config enables the feature.
+		/// </summary>
+		protected bool IsFeatureEnabled(XmlDocument configDoc, JVDeviceFeature feature)
+		{
+			XmlNode node = configDoc.SelectSingleNode("JVDeviceInfo/Features/Feature[@Index='" + (int)feature + "']");
+			return node != null && node.Attributes["Enabled"].Value == "1";
+		}
+
 		public virtual bool ReloadFromDialogData()
 		{
 			return true;

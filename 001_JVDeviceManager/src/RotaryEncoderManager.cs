@@ -10,7 +10,8 @@ namespace JVDeviceManager
 	/// Turning while focused moves to the previous/next control (Left/Right); a press raises Enter,
 	/// and when no handler takes it the control goes into input mode (EnterInput). In input mode
 	/// turning raises ValueDown/ValueUp, a press raises OK, Escape raises Cancel and a few idle
-	/// seconds raise TimeOut; each of these leaves input mode (LeaveInput). A control with an
+	/// seconds raise TimeOut; each of these leaves input mode (LeaveInput), as losing the focus
+	/// does. A control with an
 	/// input control (a grid's cell editor) hands a press in input mode to that editor
 	/// (EnterControlInput) and takes input back when it gets the focus again (LeaveControlInput).
 	/// </summary>
@@ -219,20 +220,17 @@ namespace JVDeviceManager
 		}
 
 		/// <summary>
-		/// Losing the focus in input mode leaves it with the state already NotFocused; in
-		/// ControlInput the focus has gone to the input control and the mode stays.
+		/// Losing the focus leaves input, with the state already NotFocused: a cell editor opened
+		/// by touch ends so too. In ControlInput the focus has gone to the input control and the
+		/// mode stays.
 		/// </summary>
 		private void control_LostFocus(object sender, EventArgs e)
 		{
-			if (m_state == state.Input)
+			if (m_state == state.Input || m_state == state.Focused)
 			{
 				m_timer.Enabled = false;
 				m_state = state.NotFocused;
 				Raise(action.LeaveInput);
-			}
-			else if (m_state == state.Focused)
-			{
-				m_state = state.NotFocused;
 			}
 		}
 	}

@@ -102,6 +102,19 @@ namespace JVDeviceManager.Controls
         {
             m_LEDList = ledList;
             this.IsModified = false;
+
+            // The editor of a source cell: a combo of the three source texts laid over the cell.
+            cbEditTemp = new JVGridComboBox();
+            cbEditTemp.DropDownStyle = ComboBoxStyle.DropDownList;
+            cbEditTemp.Items.AddRange( new object[] { cszControllerDisplay, cszDisplay, cszController } );
+            cbEditTemp.Visible = false;
+            cbEditTemp.SelectedValueChanged += new EventHandler( cbEditTemp_SelectedValueChanged );
+            cbEditTemp.OnEndEditing += new JVGridComboBox.OnEndEditingEventHandler( cbEditTemp_OnEndEditing );
+            this.Controls.Add( cbEditTemp );
+            this.VertScrollBar.ValueChanged += new EventHandler( VScrollBar_ValueChanged );
+
+            m_rotMgr = new RotaryEncoderManager( this, cbEditTemp );
+            m_rotMgr.processRotaryEncoder += new RotaryEncoderManager.ProcessRotaryEncoderEventHandler( processRotaryEncoder );
         }
 
         public virtual bool IsModified
@@ -111,8 +124,7 @@ namespace JVDeviceManager.Controls
         }
 
         /// <summary>
-        /// Never created in the shown code; SetEditingState and RecalcComboBox need it set before
-        /// editing starts.
+        /// Created by the constructor; SetEditingState and RecalcComboBox show it over the cell.
         /// </summary>
         private JVGridComboBox cbEditTemp = null ;
 
@@ -349,6 +361,11 @@ namespace JVDeviceManager.Controls
         public void ResetDataSource()
         {
             this.DataSource = m_LEDList;
+            // The rows are bound unscrolled, so the first row shows where rows begin.
+            if ( m_LEDList.Count > 0 )
+            {
+                m_FirstRowYPos = this.GetCellBounds( 0, 0 ).Y;
+            }
         }
 
         private void CheckAndSetColumn( int column )
