@@ -28,7 +28,7 @@ namespace Tests
             return UI.List(main).Items.Cast<ListViewItem>().Select(item => item.Text).ToArray();
         }
 
-        static List<string> Texts(Control root)
+        internal static List<string> Texts(Control root)
         {
             List<string> texts = new List<string>();
             foreach (Control control in root.Controls)
@@ -41,7 +41,7 @@ namespace Tests
             return texts;
         }
 
-        static object RegistryValue(RegistryKey hive, string key, string name)
+        internal static object RegistryValue(RegistryKey hive, string key, string name)
         {
             using (RegistryKey registryKey = hive.OpenSubKey(key))
                 return registryKey.GetValue(name);
@@ -50,7 +50,7 @@ namespace Tests
         /// <summary>
         /// Runs body as on a device of the given platform type (the stand-in coredll reads it).
         /// </summary>
-        static void OnPlatform(string platform, Action body)
+        internal static void OnPlatform(string platform, Action body)
         {
             FieldInfo read = typeof(Globals).GetField("m_bOEMInfoRead", BindingFlags.NonPublic | BindingFlags.Static);
             Environment.SetEnvironmentVariable("DEVICE_PLATFORM", platform);
@@ -75,7 +75,8 @@ namespace Tests
                 MainForm main = new MainForm();
 
                 Assert.True(main.Visible);
-                Assert.Equal(new[] { "Info", "Save/ Restore", "Display", "TCP/IP" }, ListedPages(main));
+                Assert.Equal(new[] { "Info", "Save/ Restore", "Display", "TCP/IP", "CAN", "Date/Time", "Password", "Startup",
+                    "USB-Keyboard", "LEDs", "Keys", "Options", "Rotary Encoder", "SerialPort" }, ListedPages(main));
             });
         }
 
@@ -270,9 +271,7 @@ namespace Tests
                     UI.Click(page, "buttonOK");
                 });
 
-                List<string> boxes = Dialogs.Answer(DialogResult.OK, () => UI.Click(main, "buttonOK"));
-
-                Assert.Equal(new[] { "Device Manager: Do you really want to save your changes?" }, boxes);
+                Assert.Equal(new[] { "Device Manager: Do you really want to save your changes?" }, UI.SaveReboot(main));
                 Assert.True(main.IsDisposed);
             });
             string key = @"Comm\LAN90001\Parms\TcpIP";

@@ -31,8 +31,10 @@ namespace Tests
                 }
             });
             thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
             thread.Start();
-            thread.Join();
+            if (!thread.Join(TimeSpan.FromSeconds(60)))
+                throw new TimeoutException("the test's window did not close");
             if (error != null)
                 ExceptionDispatchInfo.Capture(error).Throw();
         }
@@ -84,12 +86,28 @@ namespace Tests
         }
 
         /// <summary>
+        /// The main OK "Save/Reboot", its question answered with OK.
+        /// </summary>
+        public static List<string> SaveReboot(MainForm main)
+        {
+            return Dialogs.Answer(DialogResult.OK, () => Click(main, "buttonOK"));
+        }
+
+        /// <summary>
         /// Sends a key message of the knob (VK 0x84 turn down, 0x85 turn up, 0x86 press) to the
         /// control itself, as the device's keypad driver does.
         /// </summary>
         public static void Knob(Control control, int vk, int speed = 1)
         {
-            Message message = Message.Create(control.Handle, 0x0100, (IntPtr)vk, (IntPtr)(speed << 16));
+            Key(control, vk, speed << 16);
+        }
+
+        /// <summary>
+        /// Sends a key down message to the control itself.
+        /// </summary>
+        public static void Key(Control control, int vk, int lParam = 0)
+        {
+            Message message = Message.Create(control.Handle, 0x0100, (IntPtr)vk, (IntPtr)lParam);
             typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { message });
         }
     }

@@ -97,7 +97,7 @@ namespace JVDeviceManager
 		{
 			fileListView.ResetImageList();
 			fileListView.Columns.Add("", fileListView.Width - 30, HorizontalAlignment.Left);
-			m_currentDirectory = Globals.InitialWorkingDirectory;
+			InitialDirectory = null;
 			Filter = "All Files (*.*)|*.*";
 		}
 
@@ -126,10 +126,13 @@ namespace JVDeviceManager
 			}
 		}
 
+		/// <summary>
+		/// No folder given is the initial working directory.
+		/// </summary>
 		public string InitialDirectory
 		{
 			get { return m_currentDirectory; }
-			set { m_currentDirectory = value; }
+			set { m_currentDirectory = String.IsNullOrEmpty(value) ? Globals.InitialWorkingDirectory : value; }
 		}
 
 		/// <summary>
@@ -168,7 +171,7 @@ namespace JVDeviceManager
 				foreach (string directory in directories)
 				{
 					ListViewItem item = new ListViewItem(Path.GetFileName(directory), FileListView.ICO_DIR);
-					item.Tag = directory;
+					item.Tag = Path.Combine(m_currentDirectory, item.Text);
 					fileListView.Items.Add(item);
 				}
 
