@@ -171,35 +171,47 @@ namespace Tests
                 DialogDataDisplay display = UI.Data<DialogDataDisplay>(UI.Page<FormDisplay>());
                 int brightness = display.m_brightness;
 
-                UI.Open(main, "Save/ Restore", DialogResult.OK,
+                Action<string> saveRestore = button => UI.Open(main, "Save/ Restore", DialogResult.OK,
                     page =>
                     {
-                        UI.Click(page, "btnExport");
+                        UI.Click(page, button);
                         UI.Click(page, "buttonOK");
                     },
                     dialog =>
                     {
-                        ((JVSaveFileDialog)dialog).FileName = file;
+                        ((JVOpenSaveFileDialog)dialog).FileName = file;
                         UI.Click(dialog, "buttonOK");
                     });
+
+                saveRestore("btnExport");
                 Assert.Contains("<Group Name=\"Display\"><Data><Brightness>" + brightness + "</Brightness>", File.ReadAllText(file));
 
                 display.m_brightness = brightness + 5;
-                UI.Open(main, "Save/ Restore", DialogResult.OK,
-                    page =>
-                    {
-                        UI.Click(page, "btnImport");
-                        UI.Click(page, "buttonOK");
-                    },
-                    dialog =>
-                    {
-                        ((JVOpenFileDialog)dialog).FileName = file;
-                        UI.Click(dialog, "buttonOK");
-                    });
+                saveRestore("btnImport");
 
                 Assert.Equal(brightness, display.m_brightness);
                 Assert.True(display.IsModified);
                 Assert.True(main.MustReboot);
+            });
+        }
+
+        [Fact]
+        public void ResetTakesTheShippedDefaults()
+        {
+            UI.Run(() =>
+            {
+                MainForm main = new MainForm();
+                DialogDataDisplay display = UI.Data<DialogDataDisplay>(UI.Page<FormDisplay>());
+                display.m_brightness = 10;
+
+                List<string> boxes = UI.Open(main, "Save/ Restore", DialogResult.OK, page =>
+                {
+                    UI.Click(page, "btnReset");
+                    UI.Click(page, "buttonOK");
+                });
+
+                Assert.Equal(new[] { "Reset to default: Do you really want to set all values to default?" }, boxes);
+                Assert.Equal(60, display.m_brightness);
             });
         }
 

@@ -107,8 +107,10 @@ namespace JVDeviceManager
 			// 
 			// dataGridLEDs
 			// 
+			this.dataGridLEDs.CaptionVisible = false;
 			this.dataGridLEDs.Location = new Point(166, 4);
 			this.dataGridLEDs.Name = "dataGridLEDs";
+			this.dataGridLEDs.ReadOnly = true;
 			this.dataGridLEDs.RowHeadersVisible = false;
 			this.dataGridLEDs.Size = new Size(140, 150);
 			this.dataGridLEDs.TabIndex = 5;
@@ -131,12 +133,13 @@ namespace JVDeviceManager
 
 		/// <summary>
 		/// Binds the grid to the LED list with the columns LED and Source, split 1:2 like the
-		/// grid of PropPageInfo.
+		/// grid of PropPageInfo. Sources are edited in the grid's own combo, not as text.
 		/// </summary>
 		private void InternalInitializeComponent()
 		{
 			DataGridTableStyle ts = new DataGridTableStyle();
 			ts.MappingName = "ArrayList";
+			ts.RowHeadersVisible = false;
 			int colwidth = (dataGridLEDs.ClientSize.Width - 16) / 3;
 
 			DataGridTextBoxColumn cs = new DataGridTextBoxColumn();
