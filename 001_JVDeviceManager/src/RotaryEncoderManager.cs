@@ -39,9 +39,9 @@ namespace JVDeviceManager
 
 		public event ProcessRotaryEncoderEventHandler processRotaryEncoder;
 
-		public const int VK_TURN_DOWN = 0x84;
-		public const int VK_TURN_UP = 0x85;
-		public const int VK_PRESS = 0x86;
+		private const int VK_TURN_DOWN = 0x84;
+		private const int VK_TURN_UP = 0x85;
+		private const int VK_PRESS = 0x86;
 
 		private const int INPUT_TIMEOUT = 5000;
 
@@ -76,11 +76,6 @@ namespace JVDeviceManager
 			control.KeyDown += new KeyEventHandler(control_KeyDown);
 			control.GotFocus += new EventHandler(control_GotFocus);
 			control.LostFocus += new EventHandler(control_LostFocus);
-		}
-
-		public state State
-		{
-			get { return m_state; }
 		}
 
 		/// <summary>
