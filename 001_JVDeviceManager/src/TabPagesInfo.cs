@@ -13,35 +13,31 @@ namespace JVDeviceManager
 
 		protected Label AddRow(string caption)
 		{
-			Label lblCaption = new Label();
-			lblCaption.Location = new Point(4, 4 + m_rows * ROW_HEIGHT);
-			lblCaption.Size = new Size(110, ROW_HEIGHT);
-			lblCaption.Text = caption;
-
-			Label lblValue = new Label();
-			lblValue.Location = new Point(116, 4 + m_rows * ROW_HEIGHT);
-			lblValue.Size = new Size(190, ROW_HEIGHT);
-
-			Controls.Add(lblCaption);
-			Controls.Add(lblValue);
-			m_rows++;
-			return lblValue;
+			return AddRow(caption, new Label(), ROW_HEIGHT);
 		}
 
 		protected ListBox AddList(string caption)
+		{
+			return AddRow(caption, new ListBox(), 60);
+		}
+
+		/// <summary>
+		/// Adds the caption and, beside it, the control that shows the value.
+		/// </summary>
+		private T AddRow<T>(string caption, T value, int height) where T : Control
 		{
 			Label lblCaption = new Label();
 			lblCaption.Location = new Point(4, 4 + m_rows * ROW_HEIGHT);
 			lblCaption.Size = new Size(110, ROW_HEIGHT);
 			lblCaption.Text = caption;
 
-			ListBox list = new ListBox();
-			list.Location = new Point(116, 4 + m_rows * ROW_HEIGHT);
-			list.Size = new Size(190, 60);
+			value.Location = new Point(116, 4 + m_rows * ROW_HEIGHT);
+			value.Size = new Size(190, height);
 
 			Controls.Add(lblCaption);
-			Controls.Add(list);
-			return list;
+			Controls.Add(value);
+			m_rows++;
+			return value;
 		}
 	}
 
