@@ -121,7 +121,13 @@ namespace Tests
         {
             string application = "/Flash/MyApp.exe";
             File.WriteAllText(application, "");
-            File.Delete("/Flash/JVRStart.bat");
+            // An empty external application, as a Save/Reboot with another start mode leaves it.
+            File.WriteAllLines("/Flash/JVRStart.bat", new[] {
+                "@echo off",
+                "rem $1 (don't delete this line)",
+                "rem SET USER_APPL_EXE=\"\\Flash\\Solnolia\\JetViewRuntime\\JetViewCERT.exe\"",
+                "SET USER_APPL_EXE=\"\\Flash\\Solnolia\\JVER\\JVERCE.exe\"",
+                "rem SET USER_APPL_EXE=\"\"" });
             UI.Run(() =>
             {
                 MainForm main = new MainForm();

@@ -391,7 +391,7 @@ namespace JVDeviceManager
             }
             // If the stored path is empty or null, the dialog gets an empty or null directory and
             // file name.
-            od.InitialDirectory = Path.GetDirectoryName(m_strStartProject);
+            od.InitialDirectory = String.IsNullOrEmpty(m_strStartProject) ? m_strStartProject : Path.GetDirectoryName(m_strStartProject);
             od.FileName = Path.GetFileName(m_strStartProject);
 
             DialogResult r = od.ShowDialog();
@@ -411,7 +411,7 @@ namespace JVDeviceManager
             JVOpenFileDialog od = new JVOpenFileDialog();
             od.SetParentForm(this);
             od.Filter = "Executable Programs (*.exe)|*.exe|All Files (*.*)|*.*";
-            od.InitialDirectory = Path.GetDirectoryName(m_strExternalApplication);
+            od.InitialDirectory = String.IsNullOrEmpty(m_strExternalApplication) ? m_strExternalApplication : Path.GetDirectoryName(m_strExternalApplication);
             od.FileName = Path.GetFileName(m_strExternalApplication);
 
             DialogResult r = od.ShowDialog();
