@@ -34,7 +34,7 @@ file() {
 }
 
 if [ "$reset" = "--reset" ]; then
-	rm -rf /etc/mono/registry/LocalMachine "$HOME/.mono/registry/CurrentUser" /Windows/ftp-password /Windows/clock-offset
+	rm -rf /etc/mono/registry/LocalMachine /etc/mono/registry/ClassesRoot "$HOME/.mono/registry/CurrentUser" /Windows/ftp-password /Windows/clock-offset
 fi
 
 # \Windows: the stand-in CAB installer and the shell folders

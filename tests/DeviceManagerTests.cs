@@ -171,7 +171,7 @@ namespace Tests
                 DialogDataDisplay display = UI.Data<DialogDataDisplay>(UI.Page<FormDisplay>());
                 int brightness = display.m_brightness;
 
-                Action<string> saveRestore = button => UI.Open(main, "Save/ Restore", DialogResult.OK,
+                Func<string, List<string>> saveRestore = button => UI.Open(main, "Save/ Restore", DialogResult.OK,
                     page =>
                     {
                         UI.Click(page, button);
@@ -192,6 +192,8 @@ namespace Tests
                 Assert.Equal(brightness, display.m_brightness);
                 Assert.True(display.IsModified);
                 Assert.True(main.MustReboot);
+                // the imported file is closed again, so it can be exported to once more
+                Assert.Equal(new[] { "Save File...: File " + file + " already exist! Do you wan't to override existing File?" }, saveRestore("btnExport"));
             });
         }
 
@@ -269,6 +271,33 @@ namespace Tests
             });
         }
 
+        [Fact]
+        public void PortraitModeOnJV10xxNeedsNoAngleNorCalibrationFlag()
+        {
+            string drivers = @"System\GDI\Drivers", touch = @"HARDWARE\DEVICEMAP\TOUCH";
+            Registry.LocalMachine.OpenSubKey(drivers, true).DeleteValue("Angle");
+            Registry.LocalMachine.OpenSubKey(touch, true).DeleteValue("setupok");
+            try
+            {
+                OnPlatform("UN31", () =>
+                {
+                    DialogDataDisplay data = new DialogDataDisplay();
+                    Assert.True(data.LoadConfigFromDevice());
+                    Assert.False(data.m_enablePortraitMode);
+
+                    data.m_enablePortraitMode = true;
+                    Assert.True(data.SaveConfigToDevice());
+                    Assert.True(data.MustReboot);
+                });
+                Assert.Equal(1, RegistryValue(Registry.LocalMachine, drivers, "Angle"));
+            }
+            finally
+            {
+                Registry.LocalMachine.OpenSubKey(drivers, true).SetValue("Angle", 0);
+                Registry.LocalMachine.OpenSubKey(touch, true).SetValue("setupok", 1);
+            }
+        }
+
         // J6, J18
         [Fact]
         public void FixedAddressIsSavedToTheAdapterBySaveReboot()
@@ -343,6 +372,67 @@ namespace Tests
 
                 Assert.Equal(6, minutes.Value);
                 Assert.NotEqual(System.Drawing.Color.Salmon, minutes.BackColor);
+
+                JVNumericTextBox box = new JVNumericTextBox();
+                page.Controls.Add(box);
+                UI.Knob(box, 0x86);
+                UI.Knob(box, 0x85);
+                UI.Knob(box, 0x86);
+                Assert.Equal(1, box.Value);
+                Assert.NotEqual(System.Drawing.Color.Salmon, box.BackColor);
+            });
+        }
+
+        [Fact]
+        public void KnobTurnsMoveTheListsOneSelection()
+        {
+            UI.Run(() =>
+            {
+                ListView list = UI.List(new MainForm());
+
+                UI.Knob(list, 0x86);
+                UI.Knob(list, 0x85);
+                UI.Knob(list, 0x85);
+                UI.Knob(list, 0x84);
+
+                Assert.Equal(new[] { 1 }, list.SelectedIndices.Cast<int>().ToArray());
+            });
+        }
+
+        [Fact]
+        public void LEDMeterShowsAFreshLevelForAFullTimeout()
+        {
+            UI.Run(() =>
+            {
+                Form form = new Form();
+                JVLEDMeter meter = new JVLEDMeter();
+                form.Controls.Add(meter);
+                Timer timer = (Timer)typeof(JVLEDMeter).GetField("m_timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(meter);
+                Timer later = new Timer();
+                later.Interval = 400;
+                DateTime set = DateTime.MinValue;
+                double shown = 0;
+                // 400 ms after the meter's timer ticks, a fresh level is set; the next tick clears it
+                timer.Tick += delegate
+                {
+                    if (set == DateTime.MinValue)
+                        later.Start();
+                    else
+                    {
+                        shown = (DateTime.Now - set).TotalMilliseconds;
+                        form.Close();
+                    }
+                };
+                later.Tick += delegate
+                {
+                    later.Stop();
+                    meter.SetMeterLevel(3);
+                    set = DateTime.Now;
+                };
+
+                form.ShowDialog();
+
+                Assert.True(shown > 450);
             });
         }
 

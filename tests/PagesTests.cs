@@ -106,6 +106,8 @@ namespace Tests
 
                     Assert.Equal(new[] { "Password: Old Password not identical" }, Dialogs.Answer(DialogResult.OK, () => change("wrong")));
                     Assert.Equal(new[] { "Password: New Password is set" }, Dialogs.Answer(DialogResult.OK, () => change("admin")));
+                    // Save/Reboot saves the page that the button has set on the device already
+                    Assert.True(UI.Page<FormPassword>().SaveConfigToDevice());
                 });
                 Assert.Equal("secret", File.ReadAllText("/Windows/ftp-password").Trim());
             }
@@ -161,20 +163,37 @@ namespace Tests
                 "rem SET USER_APPL_EXE=\"\\Flash\\Solnolia\\JetViewRuntime\\JetViewCERT.exe\"",
                 "SET USER_APPL_EXE=\"\\Flash\\Solnolia\\JVER\\JVERCE.exe\"",
                 "START %USER_APPL_EXE%" });
-            DialogDataStartup data = new DialogDataStartup();
-            Assert.True(data.LoadConfigFromDevice());
-            Assert.True(data.m_hasStartJVER);
-            Assert.False(data.m_hasStartExternalApplication);
-
-            Assert.True(data.SaveConfigToDevice());
-
-            Assert.Equal(new[] {
+            string[] upgraded = {
                 "@echo off",
                 "rem  Add your application and needed files here",
                 "rem $1 (don't delete this line)",
                 "rem SET USER_APPL_EXE=\"\\Flash\\Solnolia\\JetViewRuntime\\JetViewCERT.exe\"",
                 "SET USER_APPL_EXE=\"\\Flash\\Solnolia\\JVER\\JVERCE.exe\"",
-                "rem SET USER_APPL_EXE=\"\"" }, File.ReadAllLines("/Flash/JVRStart.bat"));
+                "rem SET USER_APPL_EXE=\"\"",
+                "START %USER_APPL_EXE%" };
+            // the browser has no start page yet
+            RegistryKey browser = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Internet Explorer\Main", true);
+            object startPage = browser.GetValue("Start Page");
+            browser.DeleteValue("Start Page");
+            try
+            {
+                // the second save keeps the marker line that the first one added
+                for (int save = 1; save <= 2; save++)
+                {
+                    DialogDataStartup data = new DialogDataStartup();
+                    Assert.True(data.LoadConfigFromDevice());
+                    Assert.True(data.m_hasStartJVER);
+                    Assert.False(data.m_hasStartExternalApplication);
+
+                    Assert.True(data.SaveConfigToDevice());
+
+                    Assert.Equal(upgraded, File.ReadAllLines("/Flash/JVRStart.bat"));
+                }
+            }
+            finally
+            {
+                browser.SetValue("Start Page", startPage);
+            }
         }
 
         // J11
@@ -211,6 +230,22 @@ namespace Tests
             doc.Load("/Flash/Solnolia/USB/BLKConf.xml");
             Assert.Equal("2", doc.SelectSingleNode("//LED[@Number='3']/@Source").Value);
             Assert.Equal("1", doc.SelectSingleNode("//LED[@Number='2']/@Source").Value);
+        }
+
+        [Fact]
+        public void ImportedInterfaceTypeReplacesTheLoadedOne()
+        {
+            DialogDataLEDs data = new DialogDataLEDs();
+            XmlDocument doc = new XmlDocument();
+            foreach (string type in new[] { "0", "3" })
+            {
+                doc.LoadXml("<Data><Service InterfaceType=\"" + type + "\" /></Data>");
+                Assert.True(data.ImportConfigFromXML(doc.DocumentElement));
+            }
+
+            StringWriter exported = new StringWriter();
+            data.ExportConfigToXML(new XmlTextWriter(exported));
+            Assert.StartsWith("<Service InterfaceType=\"3\"", exported.ToString());
         }
 
         [Fact]
@@ -329,6 +364,12 @@ namespace Tests
             Assert.Equal(new[] { "JVDeviceManager: Register Software succeeded", "JVDeviceManager: Register Desktop Shortcuts succeeded" }, boxes);
             Assert.Equal("38#\"\\Flash\\Solnolia\\Config\\JVStartup.exe\"", File.ReadAllText("/Windows/Desktop/JV Device Manager.lnk"));
             Assert.Equal(new[] { "\\Flash\\Solnolia\\System\\" }, HKLM("Loader", "SystemPath"));
+            // the project files' extensions, icon and open command are the keys' default values
+            Func<string, object> classes = key => DeviceManagerTests.RegistryValue(Registry.ClassesRoot, key, "");
+            Assert.Equal("jverfile", classes(".jor"));
+            Assert.Equal("jverfile", classes(".jrp"));
+            Assert.Equal("\\Flash\\Solnolia\\JVER\\JVERCE.exe,-128", classes(@"jverfile\DefaultIcon"));
+            Assert.Equal("\\Flash\\Solnolia\\JVER\\JVERCE.exe \"%1\"", classes(@"jverfile\Shell\Open\Command"));
         }
 
         [Fact]

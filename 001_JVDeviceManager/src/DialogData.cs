@@ -792,7 +792,7 @@ namespace JVDeviceManager
                 return 3;
         }
         /// <summary>
-        /// Only sets flags to true and never clears the other one. Unknown types count as Ethernet.
+        /// Sets the flag of the type and clears the other one. Unknown types count as Ethernet.
         /// </summary>
         private void SetInterfaceType(int type)
         {
@@ -800,12 +800,15 @@ namespace JVDeviceManager
             {
                 case 0:
                     m_HasSerial = true;
+                    m_HasEthernet = false;
                     break;
                 case 3:
                     m_HasEthernet = true;
+                    m_HasSerial = false;
                     break;
                 default:
                     m_HasEthernet = true;
+                    m_HasSerial = false;
                     break;
             }
         }

@@ -53,9 +53,8 @@ namespace JVDeviceManager
 				RegistryKey registryKey = Registry.LocalMachine.OpenSubKey( @"System\GDI\Drivers");
 				if (registryKey != null)
 				{
-					// A missing Angle value makes this cast throw, and there is no try block in
-					// this branch.
-					int iValue = (int)registryKey.GetValue("Angle");
+					// A missing Angle value counts as 0, no rotation.
+					int iValue = (int)registryKey.GetValue("Angle", 0);
 					if (iValue != 0)
 						m_enablePortraitMode = true;
 					else
@@ -191,8 +190,9 @@ namespace JVDeviceManager
 					if (registryKey != null)
 					{
 						// The touch calibration flag is deleted after a rotation change, so
-						// calibration presumably runs again after the required reboot.
-						registryKey.DeleteValue("setupok");
+						// calibration presumably runs again after the required reboot. A flag
+						// that is already missing is no error.
+						registryKey.DeleteValue("setupok", false);
 						registryKey.Flush();
 						registryKey.Close();
 					}

@@ -16,26 +16,16 @@ namespace JVDeviceManager
 		struct DCB
 		{
 			 /// <summary>
-			 /// Each DCB flag is declared here as a whole uint, so the managed struct does not
-			 /// match a bitfield layout field for field; only BaudRate, ByteSize, Parity and
-			 /// StopBits are read from it.
+			 /// The DCB flags are bitfields of one native DWORD, so they share one uint here to
+			 /// keep the native layout; only BaudRate, ByteSize, Parity and StopBits are read
+			 /// from it.
 			 /// </summary>
 			 public uint DCBlength;
 			 public uint BaudRate;
-			 public uint fBinary;
-			 public uint fParity;
-			 public uint fOutxCtsFlow;
-			 public uint fOutxDsrFlow;
-			 public uint fDtrControl;
-			 public uint fDsrSensitivity;
-			 public uint fTXContinueOnXoff;
-			 public uint fOutX;
-			 public uint fInX;
-			 public uint fErrorChar;
-			 public uint fNull;
-			 public uint fRtsControl;
-			 public uint fAbortOnError;
-			 public uint fDummy2;
+			 // fBinary, fParity, fOutxCtsFlow, fOutxDsrFlow, fDtrControl, fDsrSensitivity,
+			 // fTXContinueOnXoff, fOutX, fInX, fErrorChar, fNull, fRtsControl, fAbortOnError,
+			 // fDummy2
+			 public uint fFlags;
 			 public ushort wReserved;
 			 public ushort XonLim;
 			 public ushort XoffLim;

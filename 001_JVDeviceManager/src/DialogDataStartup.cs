@@ -113,11 +113,11 @@ namespace JVDeviceManager
 										m_hasStartExternalApplication = true;
 						
 									// For a row such as SET USER_APPL_EXE="\Flash\App.exe" the
-									// text after '=' has its quotes turned into blanks and leading
-									// blanks trimmed, leaving a trailing blank.
+									// text after '=' has its quotes turned into blanks, which are
+									// trimmed.
 									string [] spArray = sLine.Split(new char[] { '=' });
 									if (spArray.Length > 1)
-										m_startApplication = spArray[1].Replace('"', ' ').TrimStart();
+										m_startApplication = spArray[1].Replace('"', ' ').Trim();
 								}
 				
 								if (m_hasStartJVER || m_hasStartJetViewRuntime || m_hasStartExternalApplication)
@@ -155,6 +155,7 @@ namespace JVDeviceManager
 		public override bool SaveConfigToDevice()
 		{
 			bool bOld = true;
+			bool bHeader = false;
 
 			if(this.m_hasStartJetViewRuntime)
 				this.SaveJetViewRuntimeStartProject(this.m_startProject);
@@ -224,6 +225,7 @@ namespace JVDeviceManager
 							{
 								if (sLine.StartsWith("rem  Add your application and needed files here", StringComparison.CurrentCultureIgnoreCase))
 								{
+									bHeader = true;
 									sLine = streamReader.ReadLine();
 									if (sLine == null)
 										break;
@@ -232,6 +234,9 @@ namespace JVDeviceManager
 								if (sLine.Substring(4, 2) == "$1")
 								{
 									bOld = false;
+									// A marker read after the header line is not copied yet.
+									if (bHeader)
+										streamWriter.WriteLine(sLine);
 									sLine = streamReader.ReadLine();
 									if (sLine == null)
 										break;
@@ -262,8 +267,8 @@ namespace JVDeviceManager
 					
 								streamWriter.WriteLine(strStartApplicationRowOpt);
 					
-								// Lines after the third start row are never copied, so they are
-								// cut from the file.
+								// The lines after the start rows are copied unchanged.
+								streamWriter.Write(streamReader.ReadToEnd());
 								break;
 							}
 						}
@@ -445,7 +450,7 @@ namespace JVDeviceManager
 			try
 			{
 				registryKey = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Internet Explorer\Main");
-				startApplication = (string)registryKey.GetValue("Start Page");
+				startApplication = (string)registryKey.GetValue("Start Page", "");
 				// "file:\\" is 7 characters, so "file:\\\Flash\p" becomes "\Flash\p".
 				if(startApplication.StartsWith("file:\\\\", StringComparison.CurrentCultureIgnoreCase))
 					startApplication = startApplication.Substring(7);

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 
@@ -38,13 +39,13 @@ namespace JVDeviceManager
 
             try
             {
-                imgList.Images.Add(GetIcon("File"));          //0
-                imgList.Images.Add(GetIcon("Directory"));     //1
-                imgList.Images.Add(GetIcon("NetworkDirectory"));  //2
-                imgList.Images.Add(GetIcon("Storage"));           //3
-                imgList.Images.Add(GetIcon("FolderSearch"));      //4
-                imgList.Images.Add(GetIcon("FolderUp"));          //5
-                imgList.Images.Add(GetIcon("FolderNew"));         //6
+                using (Icon icon = GetIcon("File")) imgList.Images.Add(icon);          //0
+                using (Icon icon = GetIcon("Directory")) imgList.Images.Add(icon);     //1
+                using (Icon icon = GetIcon("NetworkDirectory")) imgList.Images.Add(icon);  //2
+                using (Icon icon = GetIcon("Storage")) imgList.Images.Add(icon);           //3
+                using (Icon icon = GetIcon("FolderSearch")) imgList.Images.Add(icon);      //4
+                using (Icon icon = GetIcon("FolderUp")) imgList.Images.Add(icon);          //5
+                using (Icon icon = GetIcon("FolderNew")) imgList.Images.Add(icon);         //6
             }
             catch (Exception ex)
             {
@@ -64,12 +65,14 @@ namespace JVDeviceManager
             System.Drawing.Icon anicon = null;
             try
             {
-                anicon = new Icon(Assembly.GetExecutingAssembly().GetManifestResourceStream(iconLocation), 16, 16);
+                using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(iconLocation))
+                    anicon = new Icon(stream, 16, 16);
             }
             catch (Exception)
             {
                 iconLocation = Assembly.GetExecutingAssembly().GetName().Name + ".FileOpenSave.Icons.File.ico";
-                anicon = new Icon(Assembly.GetExecutingAssembly().GetManifestResourceStream(iconLocation), 16, 16);
+                using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(iconLocation))
+                    anicon = new Icon(stream, 16, 16);
             }
             return anicon;
         }

@@ -162,9 +162,10 @@ namespace JVDeviceManager
 			// lower-cased when stored, so letter case is never significant.
 			string pwd = ((DialogDataPassword)dialogData).m_passWord.ToLower();
 			string oldPwd = ((DialogDataPassword)dialogData).m_oldPassWord;
-			// The device is called again with the stored pair, so the base save and the IsModified
-			// reset happen only if that call succeeds.
-			if (SetJVPassword(pwd, oldPwd))
+			// The device is called again with the stored pair; a device that holds the new password
+			// already, as the button leaves it, takes it as its own old one. The base save and the
+			// IsModified reset happen only if one of the calls succeeds.
+			if (SetJVPassword(pwd, oldPwd) || SetJVPassword(pwd, pwd))
 			{
 				// Passwort gesetzt
 				bChanged = base.SaveConfigToDevice();

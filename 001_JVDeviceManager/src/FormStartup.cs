@@ -27,6 +27,9 @@ namespace JVDeviceManager
         [DllImport("coredll.dll")]
         private static extern IntPtr GetDC(IntPtr hdc);
 
+        [DllImport("coredll.dll")]
+        private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
         public FormStartup() : base()
         {
             InitializeComponent();
@@ -209,9 +212,10 @@ namespace JVDeviceManager
         private void SetShortProjectPathName()
         {
 
-            // The device context from GetDC is never released here; only the Graphics wrapper is
-            // disposed. Each shortening call draws a new one.
-            Graphics dc = Graphics.FromHdc(GetDC(edStartProject.Handle));
+            // The Graphics wrapper is disposed and the device context from GetDC released after
+            // each shortening call.
+            IntPtr hdc = GetDC(edStartProject.Handle);
+            Graphics dc = Graphics.FromHdc(hdc);
             if (dc != null)
             {
                 // The button's width is subtracted because the "..." button overlaps the right end
@@ -220,17 +224,20 @@ namespace JVDeviceManager
                 edStartProject.Text = Utils.FitFullNameToWidth(dc, m_strStartProject, edStartProject.ClientSize.Width - btnStartProject.Width, edStartProject.Font);
                 dc.Dispose();
             }
+            ReleaseDC(edStartProject.Handle, hdc);
         }
 
         private void SetShortExternalApplicationPathName()
         {
 
-            Graphics dc = Graphics.FromHdc(GetDC(edExternalApplication.Handle));
+            IntPtr hdc = GetDC(edExternalApplication.Handle);
+            Graphics dc = Graphics.FromHdc(hdc);
             if (dc != null)
             {
                 edExternalApplication.Text = Utils.FitFullNameToWidth(dc, m_strExternalApplication, edExternalApplication.ClientSize.Width - btnApplication.Width, edExternalApplication.Font);
                 dc.Dispose();
             }
+            ReleaseDC(edExternalApplication.Handle, hdc);
         }
 
 

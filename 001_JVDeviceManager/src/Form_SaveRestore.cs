@@ -310,7 +310,7 @@ namespace JVDeviceManager
         {
             System.Diagnostics.ProcessStartInfo psi = new System.Diagnostics.ProcessStartInfo();
             psi.FileName = @"\Flash\Solnolia\JVER\JVERSystemupdate.exe";
-            System.Diagnostics.Process.Start(psi);
+            using (System.Diagnostics.Process.Start(psi)) { }
         }
 	}
 

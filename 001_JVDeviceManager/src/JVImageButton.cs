@@ -85,10 +85,11 @@ namespace JVDeviceManager
 
         protected override void OnPaint(PaintEventArgs e)
         {
-            // The buffer is made once at the first paint's client size and never rebuilt, so a
-            // later resize keeps drawing into the old size.
-            if (m_bmpOffscreen == null)
+            // The buffer is made at the first paint's client size and made again after a resize.
+            if (m_bmpOffscreen == null || m_bmpOffscreen.Size != ClientSize)
             {
+                if (m_bmpOffscreen != null)
+                    m_bmpOffscreen.Dispose();
                 m_bmpOffscreen = new Bitmap(ClientSize.Width, ClientSize.Height);
             }
 
@@ -109,6 +110,7 @@ namespace JVDeviceManager
             }
             else brush = new SolidBrush(Color.LightGray);
             offScreenGraphic.FillRectangle(brush, this.ClientRectangle);//윈도우바탕 칠하기
+            brush.Dispose();
             if (this.Enabled)
             {
                 if (image != null)
@@ -126,6 +128,7 @@ namespace JVDeviceManager
 					// background color at pixel (0,0).
 					ia.SetColorKey(BackgroundImageColor(image), BackgroundImageColor(image));
                     offScreenGraphic.DrawImage(image, imageRect, 0, 0, image.Width, image.Height, GraphicsUnit.Pixel, ia);
+                    ia.Dispose();
                 }
             }
             else
@@ -141,6 +144,7 @@ namespace JVDeviceManager
                     ImageAttributes ia = new ImageAttributes();
                     ia.SetColorKey(BackgroundImageColor(greyImage), BackgroundImageColor(greyImage));
                     offScreenGraphic.DrawImage(greyImage, imageRect, 0, 0, greyImage.Width, greyImage.Height, GraphicsUnit.Pixel, ia);
+                    ia.Dispose();
 				}
             }
 
@@ -152,26 +156,26 @@ namespace JVDeviceManager
 
             if (!bPushed)
             {
-                offScreenGraphic.DrawLine(new Pen(Color.Black), r.Right, r.Top, r.Right, r.Bottom);
+                offScreenGraphic.DrawLine(Pens.Black, r.Right, r.Top, r.Right, r.Bottom);
                 // Shrinks again after the black right edge so the gray frame sits inside it and
                 // does not overwrite it.
                 r.Width -= 1;
-                offScreenGraphic.DrawRectangle(new Pen(Color.DarkGray), r);
-                offScreenGraphic.DrawLine(new Pen(Color.LightGray), r.Left + 1, r.Top + 1, r.Left + 1, r.Bottom - 1);
-                offScreenGraphic.DrawLine(new Pen(Color.LightGray), r.Left + 1, r.Top + 1, r.Right - 1, r.Top + 1);
+                offScreenGraphic.DrawRectangle(Pens.DarkGray, r);
+                offScreenGraphic.DrawLine(Pens.LightGray, r.Left + 1, r.Top + 1, r.Left + 1, r.Bottom - 1);
+                offScreenGraphic.DrawLine(Pens.LightGray, r.Left + 1, r.Top + 1, r.Right - 1, r.Top + 1);
 
 
 
             }
             else
             {
-                offScreenGraphic.DrawLine(new Pen(Color.Black), r.Left, r.Top, r.Right, r.Top);
-                offScreenGraphic.DrawLine(new Pen(Color.Black), r.Left, r.Top + 1, r.Right - 1, r.Top + 1);
-                offScreenGraphic.DrawLine(new Pen(Color.Black), r.Left, r.Top, r.Left, r.Bottom);
-                offScreenGraphic.DrawLine(new Pen(Color.Black), r.Left + 1, r.Top, r.Left + 1, r.Bottom - 1);
-                offScreenGraphic.DrawLine(new Pen(Color.White), r.Right, r.Top, r.Right, r.Bottom);
-                offScreenGraphic.DrawLine(new Pen(Color.LightGray), r.Left + 1, r.Bottom, r.Right - 1, r.Bottom);
-                offScreenGraphic.DrawLine(new Pen(Color.LightGray), r.Right - 1, r.Top + 1, r.Right - 1, r.Bottom);
+                offScreenGraphic.DrawLine(Pens.Black, r.Left, r.Top, r.Right, r.Top);
+                offScreenGraphic.DrawLine(Pens.Black, r.Left, r.Top + 1, r.Right - 1, r.Top + 1);
+                offScreenGraphic.DrawLine(Pens.Black, r.Left, r.Top, r.Left, r.Bottom);
+                offScreenGraphic.DrawLine(Pens.Black, r.Left + 1, r.Top, r.Left + 1, r.Bottom - 1);
+                offScreenGraphic.DrawLine(Pens.White, r.Right, r.Top, r.Right, r.Bottom);
+                offScreenGraphic.DrawLine(Pens.LightGray, r.Left + 1, r.Bottom, r.Right - 1, r.Bottom);
+                offScreenGraphic.DrawLine(Pens.LightGray, r.Right - 1, r.Top + 1, r.Right - 1, r.Bottom);
             }
 
             if (this.Focused)
@@ -182,6 +186,7 @@ namespace JVDeviceManager
                 Pen p1 = new Pen(Color.Black);
                 p1.DashStyle = DashStyle.Dot;
                 offScreenGraphic.DrawRectangle(p1, r);
+                p1.Dispose();
             }
 
 
@@ -189,6 +194,7 @@ namespace JVDeviceManager
             // The whole image is copied in one call so the control does not flicker between fill
             // and frame.
             e.Graphics.DrawImage(m_bmpOffscreen, 0, 0);
+            offScreenGraphic.Dispose();
             base.OnPaint(e);
         }
 
@@ -253,8 +259,8 @@ namespace JVDeviceManager
         private Color BackgroundImageColor(Image image)
         {
             // Copies the whole image just to read one pixel, on every paint.
-            Bitmap bitmap1 = new Bitmap(image);
-            return bitmap1.GetPixel(0, 0);
+            using (Bitmap bitmap1 = new Bitmap(image))
+                return bitmap1.GetPixel(0, 0);
         }
 
 

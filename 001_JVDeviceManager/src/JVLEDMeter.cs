@@ -120,14 +120,16 @@ namespace JVDeviceManager
         }
 
         /// <summary>
-        /// Values outside 0..5 are ignored without any change. Setting Interval on a running timer
+        /// Values outside 0..5 are ignored without any change. Stopping and starting the timer
         /// restarts its countdown, so a fresh reading gets a full timeout before it is cleared.
         /// </summary>
         public void SetMeterLevel(int level)
         {
             if ((level >= 0) && (level <= 5))
             {
+                m_timer.Stop();
                 m_timer.Interval = m_timeOutMS;
+                m_timer.Start();
                 m_currentLevel = level;
                 this.Invalidate();
             }
@@ -145,19 +147,19 @@ namespace JVDeviceManager
       
             if (m_currentLevel > 0)
             {
-                pe.Graphics.FillRectangle(new SolidBrush(Color.Green), m_rectLevel1);
+                pe.Graphics.FillRectangle(Brushes.Green, m_rectLevel1);
                 if (m_currentLevel > 1)
                 {
-                    pe.Graphics.FillRectangle(new SolidBrush(Color.SeaGreen), m_rectLevel2);
+                    pe.Graphics.FillRectangle(Brushes.SeaGreen, m_rectLevel2);
                     if (m_currentLevel > 2)
                     {
-                        pe.Graphics.FillRectangle(new SolidBrush(Color.GreenYellow), m_rectLevel3);
+                        pe.Graphics.FillRectangle(Brushes.GreenYellow, m_rectLevel3);
                         if (m_currentLevel > 3)
                         {
-                            pe.Graphics.FillRectangle(new SolidBrush(Color.Yellow), m_rectLevel4);
+                            pe.Graphics.FillRectangle(Brushes.Yellow, m_rectLevel4);
                             if (m_currentLevel > 4)
                             {
-                                pe.Graphics.FillRectangle(new SolidBrush(Color.Red), m_rectLevel5);
+                                pe.Graphics.FillRectangle(Brushes.Red, m_rectLevel5);
                             }
                         }
                     }

@@ -49,6 +49,7 @@ namespace JVDeviceManager
                         {
                             if (valueDownItem.Index > 0)
                             {
+                                valueDownItem.Selected = false;
                                 base.Items[valueDownItem.Index - 1].Selected = true;
                                 base.Items[valueDownItem.Index - 1].Focused = true;
                                 base.EnsureVisible(valueDownItem.Index - 1);
@@ -63,6 +64,7 @@ namespace JVDeviceManager
                         {
                             if (valueUpItem.Index < base.Items.Count-1)
                             {
+                                valueUpItem.Selected = false;
                                 base.Items[valueUpItem.Index + 1].Selected = true;
                                 base.Items[valueUpItem.Index + 1].Focused = true;
                                 base.EnsureVisible(valueUpItem.Index + 1);

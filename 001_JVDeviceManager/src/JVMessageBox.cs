@@ -12,14 +12,16 @@ namespace JVDeviceManager
             JVMessageBoxForm msg = new JVMessageBoxForm();
             msg.Caption = "JVDeviceManager";
             msg.Message = text;
-            return msg.ShowDialog();
+            using (msg)
+                return msg.ShowDialog();
         }
         public static DialogResult Show(string text, string caption)
         {
             JVMessageBoxForm msg = new JVMessageBoxForm();
             msg.Caption = caption;
             msg.Message = text;
-            return msg.ShowDialog();
+            using (msg)
+                return msg.ShowDialog();
 
         }
 
@@ -32,7 +34,8 @@ namespace JVDeviceManager
             JVMessageBoxForm msg = new JVMessageBoxForm();
             msg.Caption = caption;
             msg.Message = text;
-            return msg.ShowDialog();
+            using (msg)
+                return msg.ShowDialog();
         }
 
     }

@@ -199,7 +199,10 @@ namespace JVDeviceManager
             Font font = GetCaptionFont();
             if (font == null)
                 font = new Font("Arial", 10, FontStyle.Regular);
-            SizeF size = CreateGraphics().MeasureString(this.Text, font);
+            SizeF size;
+            using (Graphics graphics = CreateGraphics())
+            using (font)
+                size = graphics.MeasureString(this.Text, font);
             // To include left and right button size
             size.Width += 12 + 12;
             return size.ToSize();
@@ -245,10 +248,9 @@ namespace JVDeviceManager
 
             Rectangle screenRect = Screen.PrimaryScreen.WorkingArea;
 
-            x = (screenRect.Width - this.Width) / 2;
-            // Position is relative to the working area's origin; a working area not starting at
-            // 0,0 shifts the dialog.
-            y = (Screen.PrimaryScreen.WorkingArea.Height - this.Height) / 2;
+            // Centred within the working area, which need not start at 0,0.
+            x = screenRect.X + (screenRect.Width - this.Width) / 2;
+            y = screenRect.Y + (screenRect.Height - this.Height) / 2;
             this.Location = new Point(x, y);
         }
 

@@ -141,10 +141,11 @@ namespace JVDeviceManager
         {
             try
             {
-                // Text that does not parse, such as an empty box, leaves _Value as it was. The
-                // range is not checked here, so typed text can set a value outside
-                // Minimum..Maximum.
-                _Value = long.Parse(Text);
+                // Text that does not parse, such as an empty box, or a number outside
+                // Minimum..Maximum leaves _Value as it was.
+                long value = long.Parse(Text);
+                if (value >= Minimum && value <= Maximum)
+                    _Value = value;
             }
             catch (Exception)
             {}

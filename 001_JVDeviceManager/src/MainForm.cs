@@ -145,7 +145,8 @@ namespace JVDeviceManager
                 {
                     configDoc = new XmlDocument();
                     configDoc.XmlResolver = null;
-                    configDoc.Load(new FileStream(configFile, FileMode.Open, FileAccess.Read));
+                    using (FileStream stream = new FileStream(configFile, FileMode.Open, FileAccess.Read))
+                        configDoc.Load(stream);
                 }
                 else
                 {
@@ -409,7 +410,8 @@ namespace JVDeviceManager
 				{
 					XmlDocument devDoc = new XmlDocument();
 					devDoc.XmlResolver = null;
-					devDoc.Load(new FileStream(devFileName, FileMode.Open, FileAccess.Read));
+					using (FileStream stream = new FileStream(devFileName, FileMode.Open, FileAccess.Read))
+						devDoc.Load(stream);
 
 					foreach (FormBase form in m_forms)
 					{

@@ -458,7 +458,7 @@ namespace JVDeviceManager
                 {
                     // Both extensions map to the same "jverfile" class, so icon and open command
                     // are set once under that class.
-                    registrySubKey.SetValue("Default", "jverfile", RegistryValueKind.String);
+                    registrySubKey.SetValue("", "jverfile", RegistryValueKind.String);
                     registrySubKey.SetValue("ContentType", "jver/jver", RegistryValueKind.String);
                     registrySubKey.Flush();
                     registrySubKey.Close();
@@ -475,7 +475,7 @@ namespace JVDeviceManager
                 registrySubKey = Registry.ClassesRoot.CreateSubKey(".jrp");
                 if (registrySubKey != null)
                 {
-                    registrySubKey.SetValue("Default", "jverfile", RegistryValueKind.String);
+                    registrySubKey.SetValue("", "jverfile", RegistryValueKind.String);
                     registrySubKey.SetValue("ContentType", "jver/jver", RegistryValueKind.String);
                     registrySubKey.Flush();
                     registrySubKey.Close();
@@ -492,7 +492,7 @@ namespace JVDeviceManager
                 registrySubKey = Registry.ClassesRoot.CreateSubKey("jverfile");
                 if (registrySubKey != null)
                 {
-                    registrySubKey.SetValue("Default", "JVER Project", RegistryValueKind.String);
+                    registrySubKey.SetValue("", "JVER Project", RegistryValueKind.String);
                     registrySubKey.Flush();
                     registrySubKey.Close();
                 }
@@ -508,7 +508,7 @@ namespace JVDeviceManager
                 registrySubKey = Registry.ClassesRoot.CreateSubKey("jverfile\\DefaultIcon");
                 if (registrySubKey != null)
                 {
-                    registrySubKey.SetValue("Default", "\\Flash\\Solnolia\\JVER\\JVERCE.exe,-128", RegistryValueKind.String);
+                    registrySubKey.SetValue("", "\\Flash\\Solnolia\\JVER\\JVERCE.exe,-128", RegistryValueKind.String);
                     registrySubKey.Flush();
                     registrySubKey.Close();
                 }
@@ -524,8 +524,9 @@ namespace JVDeviceManager
                 registrySubKey = Registry.ClassesRoot.CreateSubKey("jverfile\\Shell\\Open\\Command");
                 if (registrySubKey != null)
                 {
-                    // The "%1" placeholder stands for the path of the opened file.
-                    registrySubKey.SetValue("Default", "\\Flash\\Solnolia\\JVER\\JVERCE.exe %1", RegistryValueKind.String);
+                    // The "%1" placeholder stands for the path of the opened file, quoted for
+                    // paths with blanks.
+                    registrySubKey.SetValue("", "\\Flash\\Solnolia\\JVER\\JVERCE.exe \"%1\"", RegistryValueKind.String);
                     registrySubKey.Flush();
                     registrySubKey.Close();
                 }

@@ -48,6 +48,7 @@ namespace JVDeviceManager
                             process.Kill();
                         }
                     }
+                    process.Dispose();
                 }
                 catch (Exception)
                 {

@@ -13,6 +13,8 @@ namespace AutoRun
         static string g_ExecutingPath;
         static Thread progressThread;
         static FormProgress formProgress;
+        // Set by the progress thread once its form is loaded, so that it can be closed.
+        static ManualResetEvent progressLoaded = new ManualResetEvent(false);
 
         /// <summary>
         /// Any first argument of "uninstall" ends at once without doing anything.
@@ -98,6 +100,7 @@ namespace AutoRun
                             // so the installer thread can block on the process.
                             progressThread = new Thread(new ThreadStart(ProgressThread));
                             progressThread.IsBackground = true;
+                            progressLoaded.Reset();
                             progressThread.Start();
 
                             Process install = Process.Start(new ProcessStartInfo(@"\Windows\wceload.exe",argument));
@@ -111,9 +114,9 @@ namespace AutoRun
 
                             try
                             {
-                                // Relies on the progress thread having assigned formProgress by
-                                // this point; if it has not, this throws and the error is handled
-                                // by the outer catch, which ends the install loop.
+                                // Waits until the progress thread has assigned formProgress and
+                                // loaded it, however fast the installer ended.
+                                progressLoaded.WaitOne();
                                 formProgress.Invoke(new EventHandler(formProgress.CloseProgressForm));
                                 progressThread.Join(1000);
                             }
@@ -141,6 +144,7 @@ namespace AutoRun
                             {
                                 MessageBox.Show("Installation of " + CABName + " failed!", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
             	            }
+                            install.Dispose();
                         }
                     }
 
@@ -173,6 +177,7 @@ namespace AutoRun
         private static void ProgressThread()
         {
             formProgress = new FormProgress();
+            formProgress.Load += delegate { progressLoaded.Set(); };
             Application.Run(formProgress);
         }
 

@@ -175,7 +175,7 @@ int EnableMenuItem(void *menu, uint32_t item, uint32_t enable)
  * FormStartup.cs hands the result to Graphics.FromHdc to measure text. libgdiplus accepts the
  * graphics of a memory bitmap as an HDC there and makes a new Graphics of that bitmap, so one
  * 320x240 bitmap and its graphics serve every call (the Graphics made by FromHdc is disposed
- * by the caller, this one is not).
+ * by the caller, this one is not: ReleaseDC keeps it).
  */
 void *GetDC(void *hwnd)
 {
@@ -203,6 +203,12 @@ void *GetDC(void *hwnd)
     if (image_graphics(bitmap, &graphics) != 0)
         graphics = NULL;
     return graphics;
+}
+
+int ReleaseDC(void *hwnd, void *hdc)
+{
+    (void)hwnd;
+    return hdc != NULL;
 }
 
 /* ---- shell ---- */

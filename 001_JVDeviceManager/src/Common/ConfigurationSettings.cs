@@ -43,14 +43,19 @@ namespace Common
 						// Using an XmlDocument, load the configuration file.
 						XmlDocument xmlDoc = new  XmlDocument();
 						FileStream configFile=new FileStream(cbConfigFile, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-						XmlTextReader configReader = new XmlTextReader(configFile);
-						// With no resolver, external DTDs and entities referenced by the file are
-						// not fetched while loading.
-						configReader.XmlResolver = null;
-						xmlDoc.Load(configReader);
-						// The stream is closed only when Load succeeds; a malformed file throws
-						// and leaves it open.
-						configFile.Close();
+						try
+						{
+							XmlTextReader configReader = new XmlTextReader(configFile);
+							// With no resolver, external DTDs and entities referenced by the file are
+							// not fetched while loading.
+							configReader.XmlResolver = null;
+							xmlDoc.Load(configReader);
+						}
+						finally
+						{
+							// Closed also when a malformed file makes Load throw.
+							configFile.Close();
+						}
 
 						// Get all of the elements in the <appSettings> section
 						// and loop through them recording the <key> --> <value>
@@ -64,10 +69,11 @@ namespace Common
 								// first one should be a "key" attribute and
 								// the second a "value" attribute.
 								XmlAttributeCollection attColl   = setting.Attributes;
-								// Hashtable.Add throws on a duplicate key, and a child without
-								// both "key" and "value" attributes (a comment node, for one)
-								// throws on the null attribute.
-								appSettings.Add(attColl["key"].Value, attColl["value"].Value);
+								// A comment has no attributes and is skipped; a repeated key takes
+								// the later value.
+								if (attColl == null)
+									continue;
+								appSettings[attColl["key"].Value] = attColl["value"].Value;
 							}
 						}
 					}
