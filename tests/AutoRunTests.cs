@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Job A1: AutoRun installs the packages that AutoRun.dat beside the exe lists, through the
+    /// AutoRun installs the packages that AutoRun.dat beside the exe lists, through the
     /// stand-in installer \Windows\wceload.exe that the device setup lays out.
     /// </summary>
     [Collection("UI")]

@@ -13,7 +13,7 @@ namespace Tests
 {
     /// <summary>
     /// The device manager on the stand-in device: its start, list, pages, Save/Reboot, file
-    /// dialogs and knob (jobs J1–J6, J18–J20).
+    /// dialogs and knob.
     /// </summary>
     [Collection("UI")]
     public class DeviceManagerTests
@@ -66,7 +66,6 @@ namespace Tests
             }
         }
 
-        // J1
         [Fact]
         public void StartListsTheVisiblePagesOfTheConfig()
         {
@@ -103,7 +102,6 @@ namespace Tests
             }
         }
 
-        // J2
         [Fact]
         public void PageKeepsEditsOnOKAndDropsThemOnCancel()
         {
@@ -135,7 +133,6 @@ namespace Tests
             });
         }
 
-        // J3
         [Fact]
         public void InfoShowsTheConfigAndTheMemory()
         {
@@ -159,7 +156,6 @@ namespace Tests
             });
         }
 
-        // J4
         [Fact]
         public void ExportedConfigIsImportedBackThroughTheFileDialogs()
         {
@@ -249,7 +245,6 @@ namespace Tests
             });
         }
 
-        // J5
         [Fact]
         public void DisplaySlidersChangeTheDeviceLiveAndCancelRestoresThem()
         {
@@ -298,7 +293,6 @@ namespace Tests
             }
         }
 
-        // J6, J18
         [Fact]
         public void FixedAddressIsSavedToTheAdapterBySaveReboot()
         {
@@ -352,7 +346,6 @@ namespace Tests
             });
         }
 
-        // J19
         [Fact]
         public void KnobPressTurnAndPressStepTheValue()
         {
@@ -451,7 +444,6 @@ namespace Tests
             });
         }
 
-        // J20
         [Fact]
         public void FileDialogListsFoldersThenFilteredFilesAndOpensFolders()
         {

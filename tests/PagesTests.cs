@@ -13,7 +13,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The pages that MainForm lists besides Info, Save/Restore, Display and TCP/IP (jobs J7–J17):
+    /// The pages that MainForm lists besides Info, Save/Restore, Display and TCP/IP:
     /// each opened from the list, changed, and saved to the device by Save/Reboot.
     /// </summary>
     [Collection("UI")]
@@ -52,7 +52,6 @@ namespace Tests
             return boxes;
         }
 
-        // J7
         [Fact]
         public void CANPageHoldsNoSettings()
         {
@@ -65,7 +64,6 @@ namespace Tests
             });
         }
 
-        // J8
         [Fact]
         public void DateTimeOKSetsTheDeviceClock()
         {
@@ -86,7 +84,6 @@ namespace Tests
             File.Delete("/Windows/clock-offset");
         }
 
-        // J9
         [Fact]
         public void PasswordChangesOnlyWhenTheOldOneMatches()
         {
@@ -117,7 +114,6 @@ namespace Tests
             }
         }
 
-        // J10
         [Fact]
         public void StartupStartsTheApplicationChosenInTheFileDialog()
         {
@@ -196,7 +192,6 @@ namespace Tests
             }
         }
 
-        // J11
         [Fact]
         public void USBKeyboardRegistersAreWrittenToItsFile()
         {
@@ -212,7 +207,6 @@ namespace Tests
             Assert.Equal("500", doc.SelectSingleNode("//LEDs/@PollFrequency").Value);
         }
 
-        // J12
         [Fact]
         public void LEDSourceChangedInTheGridReachesTheFile()
         {
@@ -220,7 +214,7 @@ namespace Tests
             {
                 DataGridLEDs grid = UI.Find<DataGridLEDs>(page, "dataGridLEDs");
                 grid.CurrentCell = new DataGridCell(2, 1);
-                UI.Key(grid, 0x0D);
+                UI.Key(grid, (int)VK.RETURN);
                 ComboBox editor = grid.Controls.OfType<JVGridComboBox>().Single();
                 Assert.True(editor.Visible);
                 editor.SelectedItem = "Controller";
@@ -267,7 +261,6 @@ namespace Tests
             });
         }
 
-        // J13
         [Fact]
         public void KeysSwitchesTheSoftKeyboard()
         {
@@ -276,7 +269,6 @@ namespace Tests
             Assert.Equal(0, DeviceManagerTests.RegistryValue(Registry.CurrentUser, @"ControlPanel\Sip", "AllowChange"));
         }
 
-        // J14
         [Fact]
         public void OptionsSetMouseSupportAndStartKey()
         {
@@ -304,7 +296,6 @@ namespace Tests
                 Assert.DoesNotContain(hotkeys.GetValueNames(), name => DialogDataOptions.cszStartupPath.Equals(hotkeys.GetValue(name)));
         }
 
-        // J15
         [Fact]
         public void RotaryEncoderLevelsAreWrittenToTheKeypad()
         {
@@ -328,7 +319,6 @@ namespace Tests
             Assert.Equal(before, HKLM(@"Drivers\BuiltIn\KEYPAD", "RotaryEventSpeedLevel_2"));
         }
 
-        // J16
         [Fact]
         public void SerialPortSettingsAreSavedAndRebootTheDevice()
         {
@@ -338,7 +328,6 @@ namespace Tests
             Assert.Equal("19200", HKLM(@"Software\Solnolia\Config\COM", "baud"));
         }
 
-        // J17
         [Fact]
         public void SolnoliaAppearsOnCtrlShiftJAndRegisters()
         {

@@ -107,7 +107,7 @@ namespace Tests
         /// </summary>
         public static void Key(Control control, int vk, int lParam = 0)
         {
-            Message message = Message.Create(control.Handle, 0x0100, (IntPtr)vk, (IntPtr)lParam);
+            Message message = Message.Create(control.Handle, Common.WindowsMessages.WM_KEYDOWN, (IntPtr)vk, (IntPtr)lParam);
             typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { message });
         }
     }
