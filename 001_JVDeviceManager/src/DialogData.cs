@@ -326,9 +326,9 @@ namespace JVDeviceManager
             m_ControllerType = "ANY PCOMx Controller";
             m_HasSerial = false;
             m_HasEthernet = true;
-            m_IPAddress = IPAddress.Parse("192.168.1.1");
+            m_IPAddress = IPAddress.Parse(Globals.IPAddress);
             m_timeOut = 2000;
-            m_PortNumber = 50000;
+            m_PortNumber = Globals.DefaultPort;
             m_COMPort = "COM 1";
             m_Baudrate = 38400;
             m_leds = new ArrayList();
@@ -347,7 +347,7 @@ namespace JVDeviceManager
             {
                 foreach (XmlNode feature in nodeList)
                 {
-                    if ((feature.Attributes["Index"].InnerText == "12") && (int.Parse(feature.Attributes["Enabled"].Value) == 1))
+                    if ((feature.Attributes["Index"].InnerText == ((int)JVDeviceFeature.LED_COUNT).ToString()) && (int.Parse(feature.Attributes["Enabled"].Value) == 1))
                     {
                         m_ledCount = int.Parse(feature.SelectSingleNode("Value").InnerText);
                         break;
@@ -443,7 +443,7 @@ namespace JVDeviceManager
                     m_PortNumber = long.Parse(attrib.Value);
                     // 0 in the file means the default send port, shown here as 50000.
                     if (m_PortNumber == 0)
-                        m_PortNumber = 50000;
+                        m_PortNumber = Globals.DefaultPort;
                 }
 
                 attrib = service.Attributes["TimeOut"];
@@ -596,7 +596,7 @@ namespace JVDeviceManager
                     {
                         Int64 port = m_PortNumber;
                         // Inverse of the load rule: 50000 is stored as 0.
-                        if (port == 50000)
+                        if (port == Globals.DefaultPort)
                             port = 0;
                         attrib.Value = port.ToString();
                     }
@@ -734,7 +734,7 @@ namespace JVDeviceManager
                 // Receive port not supported
                 writer.WriteAttributeString("ReceivePortNumber", "0");
                 // Same 50000 to 0 mapping as the file save. ReceivePortNumber is always 0.
-                if (m_PortNumber == 50000)
+                if (m_PortNumber == Globals.DefaultPort)
                 {
                     writer.WriteAttributeString("SendPortNumber", "0");
                 }
@@ -890,9 +890,7 @@ namespace JVDeviceManager
         /// <returns></returns>
         public override bool SaveConfigToDevice()
         {
-            bool ret = base.SaveConfigToDevice();
-
-            return ret;
+            return base.SaveConfigToDevice();
         }
     }
     #endregion DialogDataLedsAll

@@ -233,7 +233,7 @@ namespace JVDeviceManager
 					registryKey = Registry.LocalMachine.OpenSubKey(@"Drivers\Display\MNVideo\Backlight", true);
 					if (registryKey != null)
 					{
-						registryKey.SetValue("AC", (int)this.m_brightness, RegistryValueKind.DWord);
+						registryKey.SetValue("AC", this.m_brightness, RegistryValueKind.DWord);
 						registryKey.Flush();
 						registryKey.Close();
 					}
@@ -252,7 +252,7 @@ namespace JVDeviceManager
 					registryKey = Registry.LocalMachine.OpenSubKey(@"Drivers\Display\MNVideo\Contrast", true);
 					if (registryKey != null)
 					{
-						registryKey.SetValue("Contrast", (int)this.m_contrast, RegistryValueKind.DWord);
+						registryKey.SetValue("Contrast", this.m_contrast, RegistryValueKind.DWord);
 						registryKey.Flush();
 						registryKey.Close();
 					}

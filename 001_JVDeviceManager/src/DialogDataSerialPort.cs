@@ -248,27 +248,27 @@ namespace JVDeviceManager
 				{
 					if (regkeyComConfig.GetValue("mode") != null)
 					{
-						m_SerialPortMode = (string) regkeyComConfig.GetValue("mode").ToString();
+						m_SerialPortMode = regkeyComConfig.GetValue("mode").ToString();
 					}
 
 					if (regkeyComConfig.GetValue("baud") != null)
 					{
-						m_SerialPortBaud = (string) regkeyComConfig.GetValue("baud").ToString();
+						m_SerialPortBaud = regkeyComConfig.GetValue("baud").ToString();
 					}
 
 					if (regkeyComConfig.GetValue("parity") != null)
 					{
-						m_SerialPortParity = (string) regkeyComConfig.GetValue("parity").ToString();
+						m_SerialPortParity = regkeyComConfig.GetValue("parity").ToString();
 					}
 
 					if (regkeyComConfig.GetValue("stopbit") != null)
 					{
-						m_SerialPortStopBit = (string) regkeyComConfig.GetValue("stopbit").ToString();
+						m_SerialPortStopBit = regkeyComConfig.GetValue("stopbit").ToString();
 					}
 
 					if (regkeyComConfig.GetValue("bitsbyte") != null)
 					{
-						m_SerialPortBitsByte = (string) regkeyComConfig.GetValue("bitsbyte").ToString();
+						m_SerialPortBitsByte = regkeyComConfig.GetValue("bitsbyte").ToString();
 					}
 
 					regkeyComConfig.Close();

@@ -172,13 +172,9 @@ namespace JVDeviceManager
 			string strJVER_row = "SET USER_APPL_EXE=\"" + fileJVER + "\"";
 			string strStartApplication_row = "SET USER_APPL_EXE=\"" + startApplication + "\"";
 
-			string strTemp;
-			strTemp = "rem SET USER_APPL_EXE=\"" + fileJetViewRuntime + "\"";
-			string strJetTimeRowOpt = strTemp;
-			strTemp = "rem SET USER_APPL_EXE=\"" + fileJVER + "\"";
-			string strJVERRowOpt = strTemp;
-			strTemp = "rem SET USER_APPL_EXE=\"" + startApplication + "\"";
-			string strStartApplicationRowOpt = strTemp;
+			string strJetTimeRowOpt = "rem SET USER_APPL_EXE=\"" + fileJetViewRuntime + "\"";
+			string strJVERRowOpt = "rem SET USER_APPL_EXE=\"" + fileJVER + "\"";
+			string strStartApplicationRowOpt = "rem SET USER_APPL_EXE=\"" + startApplication + "\"";
 
 			// At most one row is left without "rem", checked in the order JVER, JetViewRuntime,
 			// external application, so a later flag is ignored when an earlier one is also set.
@@ -393,7 +389,7 @@ namespace JVDeviceManager
 
 			// Gives an empty string if the file, the node or the attribute is missing, or if the
 			// file cannot be parsed.
-			return (string)startApplication.Clone();
+			return startApplication;
 		}
 
 		/// <summary>
@@ -463,7 +459,7 @@ namespace JVDeviceManager
 					registryKey.Close();
 			}
 
-			return (string)startApplication.Clone();
+			return startApplication;
 		}
 
 		/// <summary>

@@ -21,8 +21,8 @@ namespace JVDeviceManager
         public override void InitializeProperties()
         {
             m_useDHCP = true;
-            m_ipAddress = IPAddress.Parse("192.168.1.1");
-            m_subNet = IPAddress.Parse("255.255.255.0");
+            m_ipAddress = IPAddress.Parse(Globals.IPAddress);
+            m_subNet = IPAddress.Parse(Globals.NetworkMask);
             m_gateWay = new IPAddress(0);
         }
 

@@ -87,8 +87,8 @@ namespace JVDeviceManager
                 case RotaryEncoderManager.action.OK:
                     if (e.OldState != RotaryEncoderManager.state.ControlInput)
                     {
-                        RotaryEncoderManager.keybd_event((byte)0x0D, (byte)0x00, 0x04, (int)0x00);
-                        RotaryEncoderManager.keybd_event((byte)0x0D, (byte)0x00, 0x06, (int)0x00);
+                        RotaryEncoderManager.keybd_event((byte)VK.RETURN, 0, KEYEVENTF_SILENT, 0);
+                        RotaryEncoderManager.keybd_event((byte)VK.RETURN, 0, KEYEVENTF_SILENT | KEYEVENTF_KEYUP, 0);
                     }
                     return true;
 

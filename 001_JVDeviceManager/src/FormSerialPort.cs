@@ -293,7 +293,7 @@ namespace JVDeviceManager
                     // Feature index 16 is the serial port. A Feature node without an Index or
                     // Enabled attribute throws here, and a non-numeric Enabled makes int.Parse
                     // throw.
-                    if (node.Attributes["Index"].InnerText == "16") // Serial Port
+                    if (node.Attributes["Index"].InnerText == ((int)JVDeviceFeature.SERIAL_PORT).ToString())
                     {
                         if (int.Parse(node.Attributes["Enabled"].InnerText) == 1)
                         {
@@ -364,39 +364,29 @@ namespace JVDeviceManager
         // EventHandler
         private void OnChangeMode(object sender, EventArgs e)
         {
-            ComboBox cb;
-            cb = (ComboBox)sender;
             // SelectedItem is null when nothing is selected. In that case the null is stored and
             // later passed to CompareTo.
-            m_SerialMode = (string)cb.SelectedItem;
+            m_SerialMode = (string)((ComboBox)sender).SelectedItem;
         }
 
         private void OnChangeBaud(object sender, EventArgs e)
         {
-            ComboBox cb;
-            cb = (ComboBox)sender;
-            m_SerialBaud = (string)cb.SelectedItem;
+            m_SerialBaud = (string)((ComboBox)sender).SelectedItem;
         }
 
         private void OnChangeParity(object sender, EventArgs e)
         {
-            ComboBox cb;
-            cb = (ComboBox)sender;
-            m_SerialParity = (string)cb.SelectedItem;
+            m_SerialParity = (string)((ComboBox)sender).SelectedItem;
         }
 
         private void OnChangeStopBit(object sender, EventArgs e)
         {
-            ComboBox cb;
-            cb = (ComboBox)sender;
-            m_SerialStopBit = (string)cb.SelectedItem;
+            m_SerialStopBit = (string)((ComboBox)sender).SelectedItem;
         }
 
         private void OnChangeBitsByte(object sender, EventArgs e)
         {
-            ComboBox cb;
-            cb = (ComboBox)sender;
-            m_SerialBitsByte = (string)cb.SelectedItem;
+            m_SerialBitsByte = (string)((ComboBox)sender).SelectedItem;
         }
 
     }

@@ -26,8 +26,8 @@ namespace JVDeviceManager
                 case RotaryEncoderManager.action.Enter:
                     // Key down then key up (flags 4 and 6) of virtual key 0x20, the space bar;
                     // returning true marks the action as handled.
-                    RotaryEncoderManager.keybd_event(0x20, 0, 4, 0);
-                    RotaryEncoderManager.keybd_event(0x20, 0, 6, 0);
+                    RotaryEncoderManager.keybd_event((byte)Keys.Space, 0, 4, 0);
+                    RotaryEncoderManager.keybd_event((byte)Keys.Space, 0, 6, 0);
                     return true;
                 case RotaryEncoderManager.action.Left:
                     break;
@@ -53,14 +53,12 @@ namespace JVDeviceManager
 
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            Keys keyCode = e.KeyCode;
-
             // Enter on the keyboard is turned into the same space press so Enter clicks the button
             // too.
-            if (keyCode == Keys.Enter)
+            if (e.KeyCode == Keys.Enter)
             {
-                RotaryEncoderManager.keybd_event(0x20, 0, 4, 0);
-                RotaryEncoderManager.keybd_event(0x20, 0, 6, 0);
+                RotaryEncoderManager.keybd_event((byte)Keys.Space, 0, 4, 0);
+                RotaryEncoderManager.keybd_event((byte)Keys.Space, 0, 6, 0);
             }
 
             base.OnKeyDown(e);

@@ -18,13 +18,11 @@ namespace JVDeviceManager
 
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            Keys keyCode = e.KeyCode;
-
-            if (keyCode == Keys.Enter)
+            if (e.KeyCode == Keys.Enter)
             {
                 // Key down then key up of the space bar, which toggles a check box.
-                RotaryEncoderManager.keybd_event(0x20, 0, 4, 0);
-                RotaryEncoderManager.keybd_event(0x20, 0, 6, 0);
+                RotaryEncoderManager.keybd_event((byte)Keys.Space, 0, 4, 0);
+                RotaryEncoderManager.keybd_event((byte)Keys.Space, 0, 6, 0);
             }
 
             base.OnKeyDown(e);
@@ -37,8 +35,8 @@ namespace JVDeviceManager
                 case RotaryEncoderManager.action.Enter:
                     // Returning true marks the knob press as handled, so the default handling is
                     // skipped.
-                    RotaryEncoderManager.keybd_event(0x20, 0, 4, 0);
-                    RotaryEncoderManager.keybd_event(0x20, 0, 6, 0);
+                    RotaryEncoderManager.keybd_event((byte)Keys.Space, 0, 4, 0);
+                    RotaryEncoderManager.keybd_event((byte)Keys.Space, 0, 6, 0);
                     return true;
                 case RotaryEncoderManager.action.Left:
                     break;

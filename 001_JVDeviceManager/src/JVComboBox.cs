@@ -30,13 +30,13 @@ namespace JVDeviceManager
                     BackColor = System.Drawing.Color.Empty;
                     break;
                 case RotaryEncoderManager.action.ValueDown:
-                    // ValueDown sends the left arrow (0x25) and ValueUp the right arrow (0x27).
-                    RotaryEncoderManager.keybd_event(0x25, 0, 4, 0);
-                    RotaryEncoderManager.keybd_event(0x25, 0, 6, 0);
+                    // ValueDown sends the left arrow and ValueUp the right arrow.
+                    RotaryEncoderManager.keybd_event((byte)Keys.Left, 0, 4, 0);
+                    RotaryEncoderManager.keybd_event((byte)Keys.Left, 0, 6, 0);
                     break;
                 case RotaryEncoderManager.action.ValueUp:
-                    RotaryEncoderManager.keybd_event(0x27, 0, 4, 0);
-                    RotaryEncoderManager.keybd_event(0x27, 0, 6, 0);
+                    RotaryEncoderManager.keybd_event((byte)Keys.Right, 0, 4, 0);
+                    RotaryEncoderManager.keybd_event((byte)Keys.Right, 0, 6, 0);
                     break;
                 case RotaryEncoderManager.action.Cancel:
                     Text = m_oldValue;

@@ -60,18 +60,16 @@ namespace JVDeviceManager
         /// <param name="e">로터리 이벤트 파라메터</param> 
         protected virtual bool processRotaryEncoder(object sender, ProcessRotaryEncoderEventArgs e)
         {
-            RotaryEncoderManager.action rotaryAction = e.Action;
-
             // 회전식 투척 동작에 따라 업무를 수행합니다. 
-            switch (rotaryAction)
+            switch (e.Action)
             {
                 case RotaryEncoderManager.action.Enter:
 
                     // 처리 다운 
-                    RotaryEncoderManager.keybd_event(32, 0, 4, 0);
+                    RotaryEncoderManager.keybd_event((byte)Keys.Space, 0, 4, 0);
 
                     // 처리 
-                    RotaryEncoderManager.keybd_event(32, 0, 6, 0);
+                    RotaryEncoderManager.keybd_event((byte)Keys.Space, 0, 6, 0);
 
                     return true;
 
@@ -105,8 +103,7 @@ namespace JVDeviceManager
             if (!bPushed)
             {
                 // Raised state blends into the parent's background, so a null Parent throws here.
-                Color color = this.Parent.BackColor;
-                brush = new SolidBrush(color);
+                brush = new SolidBrush(this.Parent.BackColor);
             }
             else brush = new SolidBrush(Color.LightGray);
             offScreenGraphic.FillRectangle(brush, this.ClientRectangle);//윈도우바탕 칠하기

@@ -91,8 +91,7 @@ namespace JVDeviceManager
         //*****************************************************************************
         protected override void OnGotFocus(EventArgs e)
         {
-            ListView.SelectedIndexCollection selectedIndices = base.SelectedIndices;
-            if (selectedIndices.Count == 0 && base.Items.Count > 0)
+            if (base.SelectedIndices.Count == 0 && base.Items.Count > 0)
             {
                 base.Items[0].Selected = true;
             }

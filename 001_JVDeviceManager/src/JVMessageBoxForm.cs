@@ -99,8 +99,7 @@ namespace JVDeviceManager
 
         private void JVMessageBoxForm_KeyDown(object sender, KeyEventArgs e)
         {
-            Keys key = e.KeyCode;
-            switch (key)
+            switch (e.KeyCode)
             {
                 case Keys.Escape:
                 case Keys.Cancel:

@@ -29,7 +29,7 @@ namespace JVDeviceManager
         {
             switch (args.Msg)
             {
-                case (int)WindowsMessages.WM_KEYDOWN:
+                case WindowsMessages.WM_KEYDOWN:
                     switch ((int)args.WParam)
                     {
                         case 0x84:

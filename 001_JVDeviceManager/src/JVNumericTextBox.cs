@@ -43,7 +43,7 @@ namespace JVDeviceManager
         {
             switch (args.Msg)
             {
-                case (int)WindowsMessages.WM_KEYDOWN:
+                case WindowsMessages.WM_KEYDOWN:
                     switch ((int)args.WParam)
                     {
                         // Bits 16 to 23 of LParam carry the knob speed; anything outside 1 to 5

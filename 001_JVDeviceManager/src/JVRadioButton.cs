@@ -30,14 +30,14 @@ namespace JVDeviceManager
                     BackColor = Parent.BackColor;
                     break;
                 case RotaryEncoderManager.action.ValueDown:
-                    // ValueDown sends the up arrow (0x26) and ValueUp the down arrow (0x28), so
-                    // turning down selects the button above.
-                    RotaryEncoderManager.keybd_event(0x26, 0, 4, 0);
-                    RotaryEncoderManager.keybd_event(0x26, 0, 6, 0);
+                    // ValueDown sends the up arrow and ValueUp the down arrow, so turning down
+                    // selects the button above.
+                    RotaryEncoderManager.keybd_event((byte)Keys.Up, 0, 4, 0);
+                    RotaryEncoderManager.keybd_event((byte)Keys.Up, 0, 6, 0);
                     return true;
                 case RotaryEncoderManager.action.ValueUp:
-                    RotaryEncoderManager.keybd_event(0x28, 0, 4, 0);
-                    RotaryEncoderManager.keybd_event(0x28, 0, 6, 0);
+                    RotaryEncoderManager.keybd_event((byte)Keys.Down, 0, 4, 0);
+                    RotaryEncoderManager.keybd_event((byte)Keys.Down, 0, 6, 0);
                     return true;
                 case RotaryEncoderManager.action.Left:
                     break;

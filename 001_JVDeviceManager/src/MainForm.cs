@@ -150,8 +150,7 @@ namespace JVDeviceManager
                 }
                 else
                 {
-                    FileNotFoundException ex = new FileNotFoundException("File does not exist: " + configFile);
-                    throw ex;
+                    throw new FileNotFoundException("File does not exist: " + configFile);
                 }
             }
             catch (Exception)
@@ -430,8 +429,7 @@ namespace JVDeviceManager
 				}
 				else
 				{
-					FileNotFoundException ex = new FileNotFoundException("File does not exist: " + devFileName);
-					throw ex;
+					throw new FileNotFoundException("File does not exist: " + devFileName);
 				}
 			}
 			catch (Exception)

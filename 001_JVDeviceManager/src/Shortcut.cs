@@ -62,7 +62,7 @@ namespace JVDeviceManager
                 sbFolder = new StringBuilder( 255 );
                 // The desktop is built as the Windows folder plus "Desktop" instead of asking the
                 // shell for CSIDL_DESKTOP.
-                if( (int) folder == 0/* CSIDL_DESKTOP */) //Look for it in the Windows folder
+                if( folder == SpecialFolder.CSIDL_DESKTOP ) //Look for it in the Windows folder
                 {
                     StringBuilder sbRoot = new StringBuilder( 255 );
                     if( !SHGetSpecialFolderPath(IntPtr.Zero,sbRoot,(int)SpecialFolder.CSIDL_WINDOWS,0) )

@@ -166,7 +166,7 @@ namespace JVDeviceManager
             {
                 // The value name is the key code as decimal text, so this hotkey is stored under
                 // the value name "112".
-                int hotkey = 112; // VK_F1
+                int hotkey = (int)Keys.F1;
                 hotkeySubKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Evnezo\\HOTKEYS");
                 if (hotkeySubKey != null)
                 {
@@ -424,7 +424,7 @@ namespace JVDeviceManager
                 registrySubKey = Registry.LocalMachine.CreateSubKey("Comm\\Afd");
                 if (registrySubKey != null)
                 {
-                    registrySubKey.SetValue("DgramBuffer", (32).ToString(), RegistryValueKind.DWord);
+                    registrySubKey.SetValue("DgramBuffer", "32", RegistryValueKind.DWord);
                     registrySubKey.Flush();
                     registrySubKey.Close();
                 }

@@ -231,8 +231,7 @@ namespace JVDeviceManager.Controls
 
         protected override void OnMouseUp( MouseEventArgs mea )
         {
-            Point p = new Point( mea.X, mea.Y );
-            HitTestInfo hti = this.HitTest( p.X, p.Y );
+            HitTestInfo hti = this.HitTest( mea.X, mea.Y );
             if ( hti.Type == HitTestType.Cell )
             {
                 // Do not want to edit the caption column
@@ -268,8 +267,8 @@ namespace JVDeviceManager.Controls
                     {
                         if ( this.CurrentCell.RowNumber > 0 )
                         {
-                            RotaryEncoderManager.keybd_event( 0x26, 0, KEYEVENTF_SILENT, 0 );
-                            RotaryEncoderManager.keybd_event( 0x26, 0, KEYEVENTF_SILENT | KEYEVENTF_KEYUP, 0 );
+                            RotaryEncoderManager.keybd_event( (byte)Keys.Up, 0, KEYEVENTF_SILENT, 0 );
+                            RotaryEncoderManager.keybd_event( (byte)Keys.Up, 0, KEYEVENTF_SILENT | KEYEVENTF_KEYUP, 0 );
                         }
                     }
                     break;
@@ -278,8 +277,8 @@ namespace JVDeviceManager.Controls
                         // Knob up moves one row down, stopping at the last LED in the list.
                         if ( this.CurrentCell.RowNumber < m_LEDList.Count - 1 )
                         {
-                            RotaryEncoderManager.keybd_event( 0x28, 0, KEYEVENTF_SILENT, 0 );
-                            RotaryEncoderManager.keybd_event( 0x28, 0, KEYEVENTF_SILENT | KEYEVENTF_KEYUP, 0 );
+                            RotaryEncoderManager.keybd_event( (byte)Keys.Down, 0, KEYEVENTF_SILENT, 0 );
+                            RotaryEncoderManager.keybd_event( (byte)Keys.Down, 0, KEYEVENTF_SILENT | KEYEVENTF_KEYUP, 0 );
                         }                        
                     }
                     break;
