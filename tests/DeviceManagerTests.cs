@@ -52,7 +52,7 @@ namespace Tests
         /// </summary>
         internal static void OnPlatform(string platform, Action body)
         {
-            FieldInfo read = typeof(Globals).GetField("m_bOEMInfoRead", BindingFlags.NonPublic | BindingFlags.Static);
+            FieldInfo read = typeof(Globals).GetField("m_bPlatformTypeRead", BindingFlags.NonPublic | BindingFlags.Static);
             Environment.SetEnvironmentVariable("DEVICE_PLATFORM", platform);
             read.SetValue(null, false);
             try

@@ -403,7 +403,7 @@ namespace JVDeviceManager
         }
         private bool LoadServiceNodeFromXML(XmlNode service)
         {
-            int index;
+            int type;
 
             if (service != null)
             {
@@ -413,14 +413,14 @@ namespace JVDeviceManager
                 {
                     // The ControllerType value is parsed but always replaced by the same fixed
                     // display name. A non-numeric value still throws.
-                    index = int.Parse(attrib.Value);
-                    SetInterfaceType(index);
+                    type = int.Parse(attrib.Value);
+                    SetInterfaceType(type);
                 }
 
                 attrib = service.Attributes["ControllerType"];
                 if (attrib != null)
                 {
-                    index = int.Parse(attrib.Value);
+                    type = int.Parse(attrib.Value);
                     m_ControllerType = "ANY PCOMx Controller";
                 }
                 attrib = service.Attributes["IPAddress"];

@@ -148,10 +148,10 @@ namespace JVDeviceManager
 		private void GetLaunchKeyAndValue( out string key, out string value)
 		{
 			OperatingSystem os = Environment.OSVersion;
-			Int32 ostype = os.Version.Major;
+			Int32 osMajorVersion = os.Version.Major;
 			// Major version 8 uses the Launch80 slot with its own shell; every other version uses
 			// Launch50 with explorer.exe.
-			if (ostype == 8)
+			if (osMajorVersion == 8)
 			{
 				key = @"Launch80";
 				value = "Compact13ForeverShell.exe";

@@ -98,18 +98,18 @@ namespace JVDeviceManager
 
             if (!Globals.IsJV10xxPlatform())
             {
-                Microsoft.Win32.RegistryKey createInfoRegKey = null;
+                Microsoft.Win32.RegistryKey versionRegKey = null;
 
                 try
                 {
-                    createInfoRegKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Evnezo\OS\Version");
+                    versionRegKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Evnezo\OS\Version");
 
-                    if (createInfoRegKey != null)
+                    if (versionRegKey != null)
                     {
-                        m_imageVersion = createInfoRegKey.GetValue("ArticleNr").ToString();
-                        m_imageDate = createInfoRegKey.GetValue("BuildDate").ToString();
+                        m_imageVersion = versionRegKey.GetValue("ArticleNr").ToString();
+                        m_imageDate = versionRegKey.GetValue("BuildDate").ToString();
 
-                        createInfoRegKey.Close();
+                        versionRegKey.Close();
                     }
                     else
                     {
@@ -119,9 +119,9 @@ namespace JVDeviceManager
                     //--------------------
                 catch (Exception)
                 {
-                    if (createInfoRegKey != null)
+                    if (versionRegKey != null)
                     {
-                        createInfoRegKey.Close();
+                        versionRegKey.Close();
                     }
                     ret = false;
                 }

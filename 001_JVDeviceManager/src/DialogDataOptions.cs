@@ -208,35 +208,35 @@ namespace JVDeviceManager
 		/// </summary>
 		public override bool ImportConfigFromXML(XmlNode dataNode)
 		{
- 			bool res = true;
+ 			bool boolVal = true;
  
-            XmlNode next = dataNode.SelectSingleNode("USBMouseSupport");
-			if (next != null)
+            XmlNode node = dataNode.SelectSingleNode("USBMouseSupport");
+			if (node != null)
 			{
-				res = Utils.GetBoolValFromInt( int.Parse(next.InnerText) );
-				if (m_hasUSBMouseSupport != res)
+				boolVal = Utils.GetBoolValFromInt( int.Parse(node.InnerText) );
+				if (m_hasUSBMouseSupport != boolVal)
 				{
-					m_hasUSBMouseSupport = res;
+					m_hasUSBMouseSupport = boolVal;
 					this.IsModified = true;
 				}
 			}
 
 			// Other options
-			next = dataNode.SelectSingleNode("DisableGUI");
-			if (next != null)
+			node = dataNode.SelectSingleNode("DisableGUI");
+			if (node != null)
 			{
-				res = Utils.GetBoolValFromInt( int.Parse(next.InnerText) );
-				if (m_DisableGUI != res)
+				boolVal = Utils.GetBoolValFromInt( int.Parse(node.InnerText) );
+				if (m_DisableGUI != boolVal)
 				{
-					m_DisableGUI = res;
+					m_DisableGUI = boolVal;
 					this.IsModified = true;
 				}
 			}
 
-			next = dataNode.SelectSingleNode("StartKey");
-			if (next != null)
+			node = dataNode.SelectSingleNode("StartKey");
+			if (node != null)
 			{
-				int key = int.Parse(next.InnerText);
+				int key = int.Parse(node.InnerText);
 				if (m_StartKey != key)
 				{
 					m_StartKey = key;

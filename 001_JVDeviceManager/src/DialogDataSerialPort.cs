@@ -173,38 +173,38 @@ namespace JVDeviceManager
 		{
 			if (dataNode != null)
 			{
-				XmlNode serialPortMode = dataNode.SelectSingleNode("SerialPort");
-				if (serialPortMode != null && m_SerialPortMode != serialPortMode.InnerText)
+				XmlNode node = dataNode.SelectSingleNode("SerialPort");
+				if (node != null && m_SerialPortMode != node.InnerText)
 				{
-					m_SerialPortMode = serialPortMode.InnerText;
+					m_SerialPortMode = node.InnerText;
 					this.IsModified = true;
 				}
 
-				serialPortMode = dataNode.SelectSingleNode("SerialPortBaud");
-				if (serialPortMode != null && m_SerialPortBaud != serialPortMode.InnerText)
+				node = dataNode.SelectSingleNode("SerialPortBaud");
+				if (node != null && m_SerialPortBaud != node.InnerText)
 				{
-					m_SerialPortBaud = serialPortMode.InnerText;
+					m_SerialPortBaud = node.InnerText;
 					this.IsModified = true;
 				}
 
-				serialPortMode = dataNode.SelectSingleNode("SerialPortParity");
-				if (serialPortMode != null && m_SerialPortParity != serialPortMode.InnerText)
+				node = dataNode.SelectSingleNode("SerialPortParity");
+				if (node != null && m_SerialPortParity != node.InnerText)
 				{
-					m_SerialPortParity = serialPortMode.InnerText;
+					m_SerialPortParity = node.InnerText;
 					this.IsModified = true;
 				}
 
-				serialPortMode = dataNode.SelectSingleNode("SerialPortStopBit");
-				if (serialPortMode != null && m_SerialPortStopBit != serialPortMode.InnerText)
+				node = dataNode.SelectSingleNode("SerialPortStopBit");
+				if (node != null && m_SerialPortStopBit != node.InnerText)
 				{
-					m_SerialPortStopBit = serialPortMode.InnerText;
+					m_SerialPortStopBit = node.InnerText;
 					this.IsModified = true;
 				}
 
-				serialPortMode = dataNode.SelectSingleNode("SerialPortBitsByte");
-				if (serialPortMode != null && m_SerialPortBitsByte != serialPortMode.InnerText)
+				node = dataNode.SelectSingleNode("SerialPortBitsByte");
+				if (node != null && m_SerialPortBitsByte != node.InnerText)
 				{
-					m_SerialPortBitsByte = serialPortMode.InnerText;
+					m_SerialPortBitsByte = node.InnerText;
 					this.IsModified = true;
 				}
 				

@@ -168,11 +168,11 @@ namespace JVDeviceManager
 			string startApplication = this.m_startApplication == null ? null : this.m_startApplication.Replace("\"", "").Replace("\r", "").Replace("\n", "");
 
 			// Needed rows in startup.bat file.
-			string srtJetTime_row = "SET USER_APPL_EXE=\"" + fileJetViewRuntime + "\"";
+			string strJetViewRuntime_row = "SET USER_APPL_EXE=\"" + fileJetViewRuntime + "\"";
 			string strJVER_row = "SET USER_APPL_EXE=\"" + fileJVER + "\"";
 			string strStartApplication_row = "SET USER_APPL_EXE=\"" + startApplication + "\"";
 
-			string strJetTimeRowOpt = "rem SET USER_APPL_EXE=\"" + fileJetViewRuntime + "\"";
+			string strJetViewRuntimeRowOpt = "rem SET USER_APPL_EXE=\"" + fileJetViewRuntime + "\"";
 			string strJVERRowOpt = "rem SET USER_APPL_EXE=\"" + fileJVER + "\"";
 			string strStartApplicationRowOpt = "rem SET USER_APPL_EXE=\"" + startApplication + "\"";
 
@@ -183,7 +183,7 @@ namespace JVDeviceManager
 				if (m_hasStartJVER)
 					strJVERRowOpt = strJVER_row;
 				else if (m_hasStartJetViewRuntime)
-					strJetTimeRowOpt = srtJetTime_row;
+					strJetViewRuntimeRowOpt = strJetViewRuntime_row;
 				else if (m_hasStartExternalApplication)
 					strStartApplicationRowOpt = strStartApplication_row;
 			}
@@ -243,7 +243,7 @@ namespace JVDeviceManager
 								if (bOld)
 									streamWriter.WriteLine("rem $1 (don't delete this line)");
 								
-								streamWriter.WriteLine(strJetTimeRowOpt);
+								streamWriter.WriteLine(strJetViewRuntimeRowOpt);
 														
 								// Each start row that is read is skipped and replaced by the row
 								// built above. If the file ends early, the remaining rows are not
@@ -497,7 +497,7 @@ namespace JVDeviceManager
 			if (dataNode == null)
 				return false;
 
-			bool intVal;
+			bool boolVal;
 			XmlNode node;
 
 			// check if startup is enabled
@@ -505,10 +505,10 @@ namespace JVDeviceManager
 			if (node != null)
 			{
 				// A non-numeric value throws FormatException; it is not caught here.
-				intVal = Utils.GetBoolValFromInt(Int32.Parse(node.InnerText));
-				if (m_hasStartApplication != intVal)
+				boolVal = Utils.GetBoolValFromInt(Int32.Parse(node.InnerText));
+				if (m_hasStartApplication != boolVal)
 				{
-					m_hasStartApplication = intVal;
+					m_hasStartApplication = boolVal;
 					IsModified = true;
 				}
 			}
@@ -517,10 +517,10 @@ namespace JVDeviceManager
 			node = dataNode.SelectSingleNode("HasStartJetViewRT");
 			if (node != null)
 			{
-				intVal = Utils.GetBoolValFromInt(Int32.Parse(node.InnerText));
-				if (m_hasStartJetViewRuntime != intVal)
+				boolVal = Utils.GetBoolValFromInt(Int32.Parse(node.InnerText));
+				if (m_hasStartJetViewRuntime != boolVal)
 				{
-					m_hasStartJetViewRuntime = intVal;
+					m_hasStartJetViewRuntime = boolVal;
 					IsModified = true;
 				}
 			}
@@ -529,10 +529,10 @@ namespace JVDeviceManager
 			node = dataNode.SelectSingleNode("HasStartJVER");
 			if (node != null)
 			{
-				intVal = Utils.GetBoolValFromInt(Int32.Parse(node.InnerText));
-				if (m_hasStartJVER != intVal)
+				boolVal = Utils.GetBoolValFromInt(Int32.Parse(node.InnerText));
+				if (m_hasStartJVER != boolVal)
 				{
-					m_hasStartJVER = intVal;
+					m_hasStartJVER = boolVal;
 					IsModified = true;
 				}
 			}
@@ -550,10 +550,10 @@ namespace JVDeviceManager
 			node = dataNode.SelectSingleNode("HasStartexternal");
 			if (node != null)
 			{
-				intVal = Utils.GetBoolValFromInt(Int32.Parse(node.InnerText));
-				if (m_hasStartExternalApplication != intVal)
+				boolVal = Utils.GetBoolValFromInt(Int32.Parse(node.InnerText));
+				if (m_hasStartExternalApplication != boolVal)
 				{
-					m_hasStartExternalApplication = intVal;
+					m_hasStartExternalApplication = boolVal;
 					IsModified = true;
 				}
 			}

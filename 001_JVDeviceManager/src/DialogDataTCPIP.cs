@@ -164,15 +164,15 @@ namespace JVDeviceManager
             if (dataNode != null)
             {
                 System.Xml.XmlNode subNode;
-                bool tempB;
+                bool boolVal;
 
                 subNode = dataNode.SelectSingleNode("UseDHCP");
                 if (subNode != null)
                 {
-                    tempB = Utils.GetBoolValFromInt(Int32.Parse(subNode.InnerText));
-                    if (m_useDHCP != tempB)
+                    boolVal = Utils.GetBoolValFromInt(Int32.Parse(subNode.InnerText));
+                    if (m_useDHCP != boolVal)
                     {
-                        m_useDHCP = tempB;
+                        m_useDHCP = boolVal;
                         IsModified = true;
                     }
                 }

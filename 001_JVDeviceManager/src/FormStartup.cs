@@ -25,7 +25,7 @@ namespace JVDeviceManager
 
 
         [DllImport("coredll.dll")]
-        private static extern IntPtr GetDC(IntPtr hdc);
+        private static extern IntPtr GetDC(IntPtr hWnd);
 
         [DllImport("coredll.dll")]
         private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);

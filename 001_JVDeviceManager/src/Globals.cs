@@ -23,8 +23,8 @@ namespace JVDeviceManager
         [DllImport("Coredll.dll", EntryPoint="SystemParametersInfoW", CharSet=CharSet.Unicode)]
         private static extern int SystemParametersInfo4Strings( uint uiAction, uint uiParam, StringBuilder pvParam, uint fWinIni );
 
-        private static bool m_bOEMInfoRead = false;
-        private static bool m_bIsUN31Platform = false;
+        private static bool m_bPlatformTypeRead = false;
+        private static bool m_bIsJV10xxPlatform = false;
 
         /// <summary>
         /// The platform check runs once per process; the result is cached in the two static flags
@@ -32,34 +32,31 @@ namespace JVDeviceManager
         /// </summary>
         public static bool IsJV10xxPlatform()
         {
-            if( m_bOEMInfoRead == false )
+            if( m_bPlatformTypeRead == false )
             {
-                string szOemInfo = Globals.GetOemInfo();
+                string szPlatformType = Globals.GetPlatformType();
 
-                // Comparison is exact and case-sensitive, so any other OEM string, including the
-                // empty one returned on failure, counts as a different platform.
-                if( (szOemInfo.CompareTo("AM35x") == 0 ||
-                    szOemInfo.CompareTo("EVM3730") == 0 )
+                // Comparison is exact and case-sensitive, so any other platform type, including
+                // the empty one returned on failure, counts as a different platform.
+                if( (szPlatformType.CompareTo("AM35x") == 0 ||
+                    szPlatformType.CompareTo("EVM3730") == 0 )
                     ||
-                    szOemInfo.CompareTo("UN31") == 0 || szOemInfo.CompareTo("UN30") == 0 )
+                    szPlatformType.CompareTo("UN31") == 0 || szPlatformType.CompareTo("UN30") == 0 )
                 {
-                    m_bIsUN31Platform = true;
+                    m_bIsJV10xxPlatform = true;
                 }
                 else
                 {
-                    m_bIsUN31Platform = false;
+                    m_bIsJV10xxPlatform = false;
                 }
 
-                m_bOEMInfoRead = true;
+                m_bPlatformTypeRead = true;
             }
 
-            return m_bIsUN31Platform;
+            return m_bIsJV10xxPlatform;
         }
 
-        /// <summary>
-        /// Despite the name, this asks for SPI_GETPLATFORMTYPE, not SPI_GETOEMINFO.
-        /// </summary>
-        internal static string GetOemInfo()
+        internal static string GetPlatformType()
         {
             StringBuilder sb = new StringBuilder( 50 );
             // The buffer capacity is passed as uiParam; a zero return means the call failed and is

@@ -60,11 +60,11 @@ namespace JVDeviceManager
 
 		public static uint RebootDevice()
 		{
-			uint br = 0;
+			uint bytesReturned = 0;
 			uint IOCTL_HAL_REBOOT = CTL_CODE(FILE_DEVICE_HAL, 15, METHOD_BUFFERED, FILE_ANY_ACCESS);
 			// No input or output buffers are passed. The KernelIoControl result is returned
 			// unchanged.
-			return KernelIoControl(IOCTL_HAL_REBOOT, IntPtr.Zero, 0, IntPtr.Zero, 0, ref br);
+			return KernelIoControl(IOCTL_HAL_REBOOT, IntPtr.Zero, 0, IntPtr.Zero, 0, ref bytesReturned);
 		}
 
 		//-----------------------------------------------------------------------------

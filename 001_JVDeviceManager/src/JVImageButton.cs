@@ -180,10 +180,10 @@ namespace JVDeviceManager
                 // The dotted focus box sits 3 pixels inside the frame and uses whatever r holds
                 // after the state branch.
                 r.Inflate(-3, -3);
-                Pen p1 = new Pen(Color.Black);
-                p1.DashStyle = DashStyle.Dot;
-                offScreenGraphic.DrawRectangle(p1, r);
-                p1.Dispose();
+                Pen focusPen = new Pen(Color.Black);
+                focusPen.DashStyle = DashStyle.Dot;
+                offScreenGraphic.DrawRectangle(focusPen, r);
+                focusPen.Dispose();
             }
 
 
@@ -256,8 +256,8 @@ namespace JVDeviceManager
         private Color BackgroundImageColor(Image image)
         {
             // Copies the whole image just to read one pixel, on every paint.
-            using (Bitmap bitmap1 = new Bitmap(image))
-                return bitmap1.GetPixel(0, 0);
+            using (Bitmap bitmap = new Bitmap(image))
+                return bitmap.GetPixel(0, 0);
         }
 
 

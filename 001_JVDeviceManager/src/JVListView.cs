@@ -25,20 +25,20 @@ namespace JVDeviceManager
                 case RotaryEncoderManager.action.EnterInput:
                     if (base.SelectedIndices.Count > 0)
                     {
-                        int selectedIndex4 = base.SelectedIndices[0];
-                        if (selectedIndex4 >= 0)
+                        int selectedIndex = base.SelectedIndices[0];
+                        if (selectedIndex >= 0)
                         {
-                            base.Items[selectedIndex4].Focused = true;
+                            base.Items[selectedIndex].Focused = true;
                         }
                     }
                     break;
                 case RotaryEncoderManager.action.LeaveInput:
                     if (base.SelectedIndices.Count > 0)
                     {
-                        int selectedIndex2 = base.SelectedIndices[0];
-                        if (selectedIndex2 >= 0)
+                        int selectedIndex = base.SelectedIndices[0];
+                        if (selectedIndex >= 0)
                         {
-                            base.Items[selectedIndex2].Focused = false;
+                            base.Items[selectedIndex].Focused = false;
                         }
                     }
                     break;

@@ -148,28 +148,27 @@ namespace JVDeviceManager
         private void SetOptimumSize()
         {
             // 원하는 메시지 박스의 크기를 구합니다.    
-            //BorderBottom을 구합니다.    
-            int descriptionBorderBottom = this.Width - this.ClientSize.Width;
-            int descriptionBorderRight = this.Height - this.ClientSize.Height;
+            // The size of the border and title bar around the client area.
+            int nonClientWidth = this.Width - this.ClientSize.Width;
+            int nonClientHeight = this.Height - this.ClientSize.Height;
 
             // Set optimal Client size.    
-            int temp = this.lblMessage.Width;
+            int messageWidth = this.lblMessage.Width;
 
             // Lower bound on the message area width so short messages still leave a readable
             // dialog.
             int minMsgGroupWidth = 177; // 아이콘 + 여백 (11px 이상)    
 
             //원하는 폭을 길이가 긴 문자로 정의 합니다.    
-            Size sz = GetCaptionSize();
-            int captionSize = sz.Width;
-            int optimalWidth = Math.Max(temp, minMsgGroupWidth);
-            int optimalClientWidth = LEFT_PADDING + optimalWidth + RIGHT_PADDING + descriptionBorderBottom;
+            int captionWidth = GetCaptionSize().Width;
+            int optimalWidth = Math.Max(messageWidth, minMsgGroupWidth);
+            int optimalClientWidth = LEFT_PADDING + optimalWidth + RIGHT_PADDING + nonClientWidth;
             // A long caption widens the form so its title fits alongside the caption buttons.
-            if (optimalClientWidth < captionSize)
-                optimalClientWidth = captionSize;
+            if (optimalClientWidth < captionWidth)
+                optimalClientWidth = captionWidth;
 
             //원하는 높이를 문자 높이로 합니다.    
-            int optimalClientHeight = TOP_PADDING + this.lblMessage.Height + MIN_BUTTON_HEIGHT + BOTTOM_PADDING + descriptionBorderRight;
+            int optimalClientHeight = TOP_PADDING + this.lblMessage.Height + MIN_BUTTON_HEIGHT + BOTTOM_PADDING + nonClientHeight;
 
             //실제로 윈도우에 출력되는 높이가 최대의 높이를 넘어셨다면 글에ㅏ스를 잘라냄    
             if (optimalClientHeight > m_maxHeight)
@@ -275,7 +274,7 @@ namespace JVDeviceManager
             public byte lfPitchAndFamily;
 
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = LF_FACESIZE)]
-            public string lfFaceSize;
+            public string lfFaceName;
         }
 
         /// <summary>

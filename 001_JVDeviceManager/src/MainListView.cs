@@ -43,25 +43,25 @@ namespace JVDeviceManager
 		public MainListView()
 		{
 			this.Activation = ItemActivation.TwoClick;
-			ImageList smallImages = new ImageList();
-			smallImages.Images.Clear();
-			smallImages.ImageSize = new Size(32, 32);
+			ImageList largeImages = new ImageList();
+			largeImages.Images.Clear();
+			largeImages.ImageSize = new Size(32, 32);
 			try
 			{
 				// Index 0 is the default icon, and each form icon follows in collection order.
 				// MainListViewItem uses 0 as its fallback and form.Index otherwise, so this order
 				// must match those indices.
-				smallImages.Images.Add(GetIcon("Default"));
+				largeImages.Images.Add(GetIcon("Default"));
 				foreach(FormCollection.FormDescription form in MainForm.m_formCollection.Forms)
 				{
-					smallImages.Images.Add(GetIcon(form.IconName));
+					largeImages.Images.Add(GetIcon(form.IconName));
 				}
 			}
 			catch (Exception error)
 			{
 				JVMessageBox.Show(error.Message);
 			}
-			this.LargeImageList	= smallImages;
+			this.LargeImageList	= largeImages;
 		}
 
 		//-----------------------------------------------------------------------------

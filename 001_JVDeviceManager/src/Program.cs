@@ -26,7 +26,7 @@ namespace JVDeviceManager
 		/// </summary>
 		public static bool IsSmartPhone
 		{
-			get { return Globals.GetOemInfo().CompareTo("SmartPhone") == 0; }
+			get { return Globals.GetPlatformType().CompareTo("SmartPhone") == 0; }
 		}
 
 		/// <summary>

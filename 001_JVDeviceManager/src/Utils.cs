@@ -137,11 +137,11 @@ namespace JVDeviceManager
             if (size.Width > width)
             {
                 //full path with last directory
-                string[] tmp = fullname.Split('\\');
-                int count = tmp.Length;
+                string[] parts = fullname.Split('\\');
+                int count = parts.Length;
                 // The last segment after splitting on backslashes is kept. A path ending in a
                 // backslash leaves an empty last segment, so the result is just "\...\".
-                string lastDirFullName = "\\...\\" + tmp[count - 1];
+                string lastDirFullName = "\\...\\" + parts[count - 1];
                 size = graphics.MeasureString(lastDirFullName, font);
                 if (size.Width > width)
                 {
@@ -151,7 +151,7 @@ namespace JVDeviceManager
                 else
                 {
                     int i = 0;
-                    string shortFileName = "";
+                    string leadingDirs = "";
                     string previousReturnString = lastDirFullName;
                     // Leading directories are added one at a time while the text still fits. The
                     // last segment is never added twice, because i stays below count - 1.
@@ -159,10 +159,10 @@ namespace JVDeviceManager
                     {
                         // Empty segments, such as the one before a leading backslash, are skipped
                         // so no doubled separators appear.
-                        if (tmp[i].Length > 0)
+                        if (parts[i].Length > 0)
                         {
-                            shortFileName += ("\\" + tmp[i++]);
-                            returnString = shortFileName + lastDirFullName;
+                            leadingDirs += ("\\" + parts[i++]);
+                            returnString = leadingDirs + lastDirFullName;
                             size = graphics.MeasureString(returnString, font);
                             if (size.Width <= width)
                             {

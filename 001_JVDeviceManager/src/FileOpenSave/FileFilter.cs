@@ -16,12 +16,12 @@ namespace JVDeviceManager.FileOpenSave
                 public FileFilter(string Filter)
         {
             //Filter Format "Adobe Portable Document Format|*.pdf|AutoCad File|*.dwg|Text File|*.txt|Zip Archive|*.zip"
-            string[] FilterString = Filter.Split('|');
+            string[] parts = Filter.Split('|');
 
-            if (FilterString.Length == 2)
+            if (parts.Length == 2)
             {
-                this.Description = FilterString[0];
-                this.FilterPattern = FilterString[1];
+                this.Description = parts[0];
+                this.FilterPattern = parts[1];
             }
         }
 

@@ -15,24 +15,24 @@ namespace JVDeviceManager.FileOpenSave
         //          FilterString - Used by FileOpenSaveBox Class to creat a Filter String
         public FilterString(String FilterString)
         {
-            string[] FileFilter = FilterString.Split('|');
+            string[] parts = FilterString.Split('|');
 
             int Count = 0;
-            string TempString = "";
+            string filter = "";
 
-            foreach (string tempstring in FileFilter)
+            foreach (string part in parts)
             {
                 if (Count == 0)
                 {
-                    TempString = tempstring + "|";
+                    filter = part + "|";
                     Count++;
                 }
                 else
                 {
-                    TempString += tempstring;
+                    filter += part;
                     Count = 0;
 
-                    FilterCollection.Add(new FileFilter(TempString));
+                    FilterCollection.Add(new FileFilter(filter));
                 }
             }
         }
