@@ -104,15 +104,6 @@ namespace JVDeviceManager
 		#region Properties
 		public string Filter
 		{
-			get
-			{
-				string filter = "";
-				foreach (FileFilter fileFilter in m_filterString.FilterCollection)
-				{
-					filter += (filter.Length > 0 ? "|" : "") + fileFilter.Description + "|" + fileFilter.FilterPattern;
-				}
-				return filter;
-			}
 			set
 			{
 				m_filterString = new FilterString(value);
