@@ -11,9 +11,9 @@ namespace JVDeviceManager
 	/// and when no handler takes it the control goes into input mode (EnterInput). In input mode
 	/// turning raises ValueDown/ValueUp, a press raises OK, Escape raises Cancel and a few idle
 	/// seconds raise TimeOut; each of these leaves input mode (LeaveInput), as losing the focus
-	/// does. A control with an
-	/// input control (a grid's cell editor) hands a press in input mode to that editor
-	/// (EnterControlInput) and takes input back when it gets the focus again (LeaveControlInput).
+	/// does. A control with an input control (a grid's cell editor) hands a press in input mode
+	/// to that editor (EnterControlInput) and takes input back when it gets the focus again
+	/// (LeaveControlInput).
 	/// </summary>
 	public class RotaryEncoderManager
 	{

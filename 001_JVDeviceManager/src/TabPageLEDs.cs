@@ -132,8 +132,8 @@ namespace JVDeviceManager
 		}
 
 		/// <summary>
-		/// Binds the grid to the LED list with the columns LED and Source, split 1:2 like the
-		/// grid of PropPageInfo. Sources are edited in the grid's own combo, not as text.
+		/// Binds the grid to the LED list with the columns LED and Source, a third and two thirds
+		/// of the width. Sources are edited in the grid's own combo, not as text.
 		/// </summary>
 		private void InternalInitializeComponent()
 		{
